@@ -132,7 +132,7 @@ public class GoodsManager
     {
         return PlayerPrefsManager.GetString(Sign + goodsType.ToString() + "-" + action.ToString(),defaultKey);
     }
-    public static int GetSignGoods(GoodsType goodsType, SignActionType action, int defaultKey)
+    public static int GetSignGoods(GoodsType goodsType, SignActionType action, int defaultKey = 0)
     {
         return PlayerPrefsManager.GetInt(Sign + goodsType.ToString() + "-" + action.ToString(), defaultKey);
     }

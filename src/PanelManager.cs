@@ -155,7 +155,7 @@ public class PanelManager : Singleton<PanelManager>
     /// None destroys the panel at once but still holds the mask for duration. FadeOutAndDestroy is
     /// not given delay.
     /// </summary>
-    public void ClosePanel(EffectWidget t, CloseType type, ED_Void tweencallback = null,
+    public void ClosePanel(EffectWidget t, CloseType type = CloseType.None, ED_Void tweencallback = null,
         float duration = 0.3f, Ease ease = Ease.Linear, float delay = 0f)
     {
         float durationShow = duration;

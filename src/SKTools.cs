@@ -674,7 +674,7 @@ public static class SKTools
     #region 抽取字串內隨機分割物
 
     //抓取字串中的隨機字串
-    public static string GetRandomString(string str)
+    public static string GetRandomString(this string str)
     {
         // Choices are split on "|||"; a string without it always returns itself.
         string[] strArray = str.Split(new string[] { "|||" }, StringSplitOptions.None);
