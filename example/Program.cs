@@ -169,8 +169,12 @@ public static class Program
         GameObject main = Child(shooting, "MainCamera");
         main.transform.position = new Vector3(0, 1, -2);
         sc.MainCamera = main.AddComponent<Camera>();
-        GameObject shot = Child(shooting, "ShotCamera");
-        shot.transform.position = new Vector3(0, 1, 0);
+        // The scope sits on a pivot that undoes GameSetting's yaw offset, so a centred aim looks along +z.
+        GameObject pivot = Child(shooting, "ShotPivot");
+        pivot.transform.position = new Vector3(0, 1, 0);
+        pivot.transform.localEulerAngles = new Vector3(0, -GameSetting.Instance.Camare_X_Offect, 0);
+        GameObject shot = Child(pivot, "ShotCamera");
+        shot.transform.localEulerAngles = new Vector3(0, GameSetting.Instance.Camare_X_Offect, 0);
         sc.ShotCamera = shot.AddComponent<Camera>();
         shot.SetActive(false);
         sc.tran_BulletStartPos = Child(shot, "BulletStartPos").transform;

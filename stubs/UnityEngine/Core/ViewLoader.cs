@@ -49,7 +49,7 @@ namespace UnityEngine
             bool rect = nodes.Exists(n => n.comps.Exists(c => IsUI(c.type)));
             foreach (Node n in nodes)
             {
-                n.go = new GameObject(n.name, rect, n.parent == null);
+                n.go = new GameObject(n.name, rect, true);
                 if (n.parent != null)
                 {
                     n.go.assetRoot = false;
