@@ -108,11 +108,10 @@ public class CharacterMatchman : CharacterController
     protected override void CharacterDie(float force, Vector3 position, float radius, UnlockCondition type)
     {
         base.CharacterDie(force, position, radius, type);
-        // This loop pushes the root body once per ragdoll limb, so the push grows with the limb
-        // count; with no limbs it is skipped.
+        // Each ragdoll limb is pushed with half the blast force; with no limbs it is skipped.
         for (int i = 0; i < lis_Rigidbody.Count; i++)
         {
-            sRigidbody?.AddExplosionForce(force * 0.5f, position, radius);
+            lis_Rigidbody[i]?.AddExplosionForce(force * 0.5f, position, radius);
         }
 
         CharacterDie(type);

@@ -77,6 +77,7 @@ public class GameArchives
         public MapDataCollect(int garde, float drawlength, int playcount, int pass, int three)
         {
             this.Garde = garde;
+            this.DrawLength = drawlength;
             this.PlayCount = playcount;
             this.Pass = pass;
             this.ThreeStarPass=three;

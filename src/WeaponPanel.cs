@@ -75,7 +75,7 @@ public class WeaponPanel : EffectWidget
             else
             {
                 //再确定应该显示哪个枪 
-                if (str_UseWeaponKey.Equals(GameArchives.WeaponTemp[i].key))
+                if (str_UseWeaponKey.Equals(lis_WeaponTemplate[i].key))
                 {
                     i_WeaponCanUnlock = -i;
                 }
@@ -115,7 +115,7 @@ public class WeaponPanel : EffectWidget
     {
         try
         {
-            var temp = GameArchives.WeaponTemp[dataIndex];
+            var temp = lis_WeaponTemplate[dataIndex];
         }
         catch (Exception)
         {
@@ -131,16 +131,16 @@ public class WeaponPanel : EffectWidget
     {
         if (mDic_ItemWeapon.ContainsKey(modelIndex) && lis_WeaponTemplate.Count > dataIndex)
         {
-            mDic_ItemWeapon[modelIndex].ShowWeapon(GameArchives.WeaponTemp[dataIndex]);
+            mDic_ItemWeapon[modelIndex].ShowWeapon(lis_WeaponTemplate[dataIndex]);
         }
     }
 
     private void CenterItem(int modelIndex, int dataIndex)
     {
         // Recentering on the same weapon is ignored, so the skin view does not reset.
-        if (mDic_ItemWeapon.ContainsKey(modelIndex) && lis_WeaponTemplate.Count > dataIndex && temp_Select != GameArchives.WeaponTemp[dataIndex])
+        if (mDic_ItemWeapon.ContainsKey(modelIndex) && lis_WeaponTemplate.Count > dataIndex && temp_Select != lis_WeaponTemplate[dataIndex])
         {
-            temp_Select = GameArchives.WeaponTemp[dataIndex];
+            temp_Select = lis_WeaponTemplate[dataIndex];
             SelectWeaponItem = mDic_ItemWeapon[modelIndex];
             tg_Weapon.ActiveToggle(dataIndex);
             if (i_SkinCanUnlock != -9999)

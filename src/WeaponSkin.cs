@@ -46,7 +46,7 @@ public class WeaponSkin : LoadDataTool
 
     public void LoadSkin(WeaponTemplate temp)
     {
-        string str_skin = GoodsManager.GetUseGoods(GoodsType.WeaponSkin, temp + "_0");
+        string str_skin = GoodsManager.GetUseGoods(GoodsType.WeaponSkin, temp.key + "_0");
         str_NowSkin = str_skin;
 
         Texture mat = Resources.Load<Texture>("Entities/Textures/skin_" + str_skin);

@@ -1,5 +1,5 @@
-// Plain stand-in for Unity's ParticleSystem: Play emits maxParticles particles at once that live
-// startLifetime seconds (they do not move by themselves); view args `ParticleSystem(startLifetime=1, maxParticles=10)`.
+// Plain stand-in for Unity's ParticleSystem: Play emits maxParticles particles, rateOverTime a second,
+// that live startLifetime seconds (they do not move by themselves); view args `ParticleSystem(startLifetime=1, maxParticles=10)`.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -47,13 +47,15 @@ namespace UnityEngine
 
         internal Settings mSettings = new Settings { startLifetime = 5f, maxParticles = 1000, rateOverTime = 10f };
         List<Particle> mParticles = new List<Particle>();
+        int mToEmit;
+        float mEmitTime;
         bool mHooked;
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public int particleCount => mParticles.Count;
 
-        /// <summary>Emits a burst of maxParticles (here and in child systems) unless particles are still alive.</summary>
+        /// <summary>Emits maxParticles (here and in child systems), the first at once, unless particles are still alive.</summary>
         public void Play(bool withChildren = true)
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
@@ -62,23 +64,34 @@ namespace UnityEngine
 
         void Emit()
         {
-            if (mParticles.Count > 0) return;
-            Vector3 at = mSettings.simulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
-            for (int i = 0; i < mSettings.maxParticles; i++)
-                mParticles.Add(new Particle { position = at, remainingLifetime = mSettings.startLifetime });
+            if (mParticles.Count > 0 || mToEmit > 0) return;
+            mToEmit = mSettings.maxParticles;
+            mEmitTime = 0;
+            EmitDue();
             if (mParticles.Count > 0 && !mHooked) { mHooked = true; EngineHost.FrameHooks += Tick; }
+        }
+
+        void EmitDue()
+        {
+            Vector3 at = mSettings.simulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
+            int due = mSettings.rateOverTime > 0 ? 1 + (int)(mEmitTime * mSettings.rateOverTime) : mToEmit;
+            for (int emitted = mSettings.maxParticles - mToEmit; mToEmit > 0 && emitted < due; emitted++, mToEmit--)
+                mParticles.Add(new Particle { position = at, remainingLifetime = mSettings.startLifetime });
         }
 
         public void Clear(bool withChildren = true)
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
+            {
                 ps.mParticles.Clear();
+                ps.mToEmit = 0;
+            }
         }
 
         public bool IsAlive(bool withChildren = true)
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
-                if (ps.mParticles.Count > 0) return true;
+                if (ps.mParticles.Count > 0 || ps.mToEmit > 0) return true;
             return false;
         }
 
@@ -97,7 +110,7 @@ namespace UnityEngine
 
         void Tick(float dt)
         {
-            if (this == null || mParticles.Count == 0) { EngineHost.FrameHooks -= Tick; mHooked = false; return; }
+            if (this == null || mParticles.Count == 0 && mToEmit == 0) { EngineHost.FrameHooks -= Tick; mHooked = false; return; }
             if (!gameObject.activeInHierarchy) return;
             for (int i = mParticles.Count - 1; i >= 0; i--)
             {
@@ -106,12 +119,15 @@ namespace UnityEngine
                 if (p.remainingLifetime <= 0) mParticles.RemoveAt(i);
                 else mParticles[i] = p;
             }
+            mEmitTime += dt;
+            EmitDue();
         }
 
         protected internal override void OnCloned(Component source)
         {
             base.OnCloned(source);
             mParticles = new List<Particle>();
+            mToEmit = 0;
             mHooked = false;
         }
 

@@ -185,6 +185,7 @@ namespace UnityEngine
                 fixedAccum -= Time.fixedDeltaTime;
                 Time.inFixed = true;
                 RunAll("FixedUpdate");
+                Rigidbody.Step(Time.fixedDeltaTime);
                 Time.inFixed = false;
             }
             RunAll("Update");

@@ -1,4 +1,5 @@
-// Plain stand-in for Unity's Rigidbody, ForceMode and joints: values are kept and forces recorded; no dynamics are simulated.
+// Plain stand-in for Unity's Rigidbody, ForceMode and joints: values are kept and forces recorded; the only dynamics
+// simulated is that a non-kinematic body moves by its velocity each fixed step (no gravity, forces or collisions).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,6 +29,15 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void WakeUp() { }
+
+        /// <summary>The physics step: each active non-kinematic body moves by velocity x dt.</summary>
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in FindObjectsOfType<Rigidbody>())
+            {
+                if (!rb.isKinematic && rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * dt;
+            }
+        }
 
         void Add(Vector3 f, Vector3 at, ForceMode mode) => addedForces.Add(new AppliedForce { force = f, position = at, mode = mode });
 
