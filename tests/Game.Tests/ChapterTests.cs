@@ -22,12 +22,10 @@ namespace Game.Tests
         /// <summary>Starts the chapter with a release before the scope opens, then ends the level by key.</summary>
         static readonly string[] SkipLevel = { "down TouchPanel", "up", "wait 1", "key n", "wait 5" };
 
-        static string[] Seq(params object[] parts) => parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-
         /// <summary>Runs the commands after the loading; fails on any logged exception.</summary>
         static string Play(GameProcess game, params object[] parts)
         {
-            game.Run(Seq("wait 2", Seq(parts)));
+            game.Run(GameProcess.Cmds("wait 2", GameProcess.Cmds(parts)));
             Assert.DoesNotContain("[Exception]", game.Output);
             return game.Output;
         }
@@ -36,16 +34,10 @@ namespace Game.Tests
         static string[] Parts(string output) => output.Split("> screen\n");
 
         /// <summary>A returning player's save at the start of the given chapter with 500 gold.</summary>
-        static GameProcess Saved(int chapter, string more = "")
-        {
-            GameProcess game = new GameProcess();
-            Directory.CreateDirectory(game.DataDir);
-            File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"),
-                "{\"Init-1.0.8(0)\":{\"i\":1},\"GA-LoginTimes\":{\"i\":4},\"GA-LastLoginDate\":\"2020-1-1\"," +
-                "\"GA-ChapterIndex\":{\"i\":" + chapter + "},\"GA-LevelIndex\":{\"i\":" + (chapter * 3 - 2) + "}," +
-                "\"Currency_Gold\":{\"i\":500}" + more + "}");
-            return game;
-        }
+        static GameProcess Saved(int chapter, string more = "") => GameProcess.WithSave(
+            "\"Init-1.0.8(0)\":{\"i\":1},\"GA-LoginTimes\":{\"i\":4},\"GA-LastLoginDate\":\"2020-1-1\"," +
+            "\"GA-ChapterIndex\":{\"i\":" + chapter + "},\"GA-LevelIndex\":{\"i\":" + (chapter * 3 - 2) + "}," +
+            "\"Currency_Gold\":{\"i\":500}" + more);
 
         [Fact]
         public void LaunchFadesThroughTheLoadingScenesAndCountsOneLoginADay()
@@ -265,5 +257,27 @@ namespace Game.Tests
             Assert.Equal("155", game.Pref("Currency_Gold"));
             Assert.Equal("2", game.Pref("GA-LevelIndex"));
         }
-    }
+    
+        [Fact]
+        public void AHitThatDoesNotKillPausesTheWalkerOnItsPathForTwoSeconds()
+        {
+            // In play the walker's map comes at a random place from chapter 4 on, where hits stop
+            // killing; here its map is loaded into the running game as GameScene loads one.
+            InProcess.Game();
+            MapController map = Singleton<PoolManager>.Instance.CreatePool("Entities/Prefabs/map/map_3", PoolType.Map).GetComponent<MapController>();
+            map.ReadyComplete();
+            UnityEngine.Transform walker = map.GetComponentInChildren<MoveController>().tran_MoveTarget;
+            InProcess.Wait(0.5f);
+            UnityEngine.Vector3 at = walker.position;
+            InProcess.Wait(0.3f);
+            Assert.NotEqual(at, walker.position);
+            walker.GetComponent<CharacterController>().DoImpactForce(UnityEngine.Vector3.zero, walker.position, 1, UnlockCondition.BulletKill);
+            at = walker.position;
+            InProcess.Wait(1.5f);
+            Assert.Equal(at, walker.position);
+            InProcess.Wait(1);
+            Assert.NotEqual(at, walker.position);
+            map.DoDestroy(0);
+        }
+}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace Game.Tests
@@ -11,6 +12,24 @@ namespace Game.Tests
     {
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         public string Output = "";
+
+        /// <summary>Starts the chapter with a shot, then ends its three levels with the debug key.</summary>
+        public static readonly string[] WinChapter =
+        {
+            "down TouchPanel", "wait 0.5", "up", "wait 6", "key n", "wait 5", "key n", "wait 5", "key n", "wait 3",
+        };
+
+        /// <summary>Commands and lists of commands, flattened in order.</summary>
+        public static string[] Cmds(params object[] parts) => parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
+
+        /// <summary>A player whose save already holds these prefs (JSON members, ints as {"i":n}): a state play can reach.</summary>
+        public static GameProcess WithSave(string prefs)
+        {
+            GameProcess game = new GameProcess();
+            Directory.CreateDirectory(game.DataDir);
+            File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{" + prefs + "}");
+            return game;
+        }
 
         static string ExampleDll
         {

@@ -17,21 +17,6 @@ namespace Game.Tests
     {
         static readonly string[] Shot = { "down TouchPanel", "wait 0.5", "up" };
 
-        static readonly string[] WinChapter =
-            Shot.Concat(new[] { "wait 6", "key n", "wait 5", "key n", "wait 5", "key n", "wait 3" }).ToArray();
-
-        static string[] Cmds(params object[] parts) =>
-            parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-
-        /// <summary>A new player whose save already holds the given pref values (a JSON object body).</summary>
-        static GameProcess Player(string prefs = null)
-        {
-            GameProcess game = new GameProcess();
-            Directory.CreateDirectory(game.DataDir);
-            if (prefs != null) File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{" + prefs + "}");
-            return game;
-        }
-
         /// <summary>Edits the saved prefs between runs, as a phone's clock and play would leave them.</summary>
         static void EditPrefs(GameProcess game, Action<JsonObject> edit)
         {
@@ -137,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineUpgradeSpendsItsPriceOrAVideoAndRaisesTheOfflineGold()
         {
-            GameProcess game = Player();
+            GameProcess game = new GameProcess();
             game.Run("wait 2", "tap btn_UpOffline", "wait 0.5", "screen", "tap btn_Ads_UpOffline", "wait 0.5", "screen", "pause");
             string[] s = Screens(game);
             Assert.Contains("tx_o_level \"Lv.2\"", s[0]);
@@ -157,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsButtonFansTheGroupInAndOut()
         {
-            GameProcess game = Player();
+            GameProcess game = new GameProcess();
             game.Run("wait 2", "screen", "tap btn_Setting", "wait 0.1", "screen", "wait 0.5", "screen",
                 "tap btn_Setting", "wait 0.5", "screen");
             string[] alpha = Screens(game).Select(s => Regex.Match(s, "s_CanvasGroup alpha=([\\d.]+)").Groups[1].Value).ToArray();
@@ -169,7 +154,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineEarningsPayTheAbsenceOnceAndDoubleAfterAVideo()
         {
-            GameProcess game = Player();
+            GameProcess game = new GameProcess();
             game.Run("wait 2", "pause");
             Age(game, "OfflineEarnings", 600);
             game.Run("resume", "wait 2", "screen", "tap btn_OK", "wait 3", "screen", "pause", "resume", "wait 2", "screen", "pause");
@@ -194,9 +179,9 @@ namespace Game.Tests
         [Fact]
         public void RpgButtonGivesThreeRocketsForFortyPartsOrAVideoThenTheWeaponReturns()
         {
-            GameProcess game = Player("\"Count-WeaponDebris-rpg\":{\"i\":39}");
-            string[] rocket = Cmds(Shot, "wait 12");
-            game.Run(Cmds("wait 2", "screen", Shot, "wait 6", "screen", "tap btn_Self", "wait 1", "screen",
+            GameProcess game = GameProcess.WithSave("\"Count-WeaponDebris-rpg\":{\"i\":39}");
+            string[] rocket = GameProcess.Cmds(Shot, "wait 12");
+            game.Run(GameProcess.Cmds("wait 2", "screen", Shot, "wait 6", "screen", "tap btn_Self", "wait 1", "screen",
                 rocket, rocket, rocket, "tap btn_next", "wait 3", "screen", "tap btn_Self", "wait 1", "screen"));
             string[] s = Screens(game);
             Assert.Contains("go_AdsImage", s[0]);
@@ -219,7 +204,7 @@ namespace Game.Tests
         [Fact]
         public void WeaponScreenUnlocksBrowsesBuysAndEquips()
         {
-            GameProcess game = Player("\"Count-WeaponDebris-awm\":{\"i\":3}");
+            GameProcess game = GameProcess.WithSave("\"Count-WeaponDebris-awm\":{\"i\":3}");
             game.Run("wait 2", "tap btn_weapon", "wait 1", "screen", "tap btn_adsget", "wait 0.5", "screen",
                 "tap btn_Left", "wait 1", "tap tg_Skin/1", "screen", "tap btn_unlock", "screen",
                 "tap tg_Skin/2", "tap btn_buy", "screen", "tap btn_adsgold", "wait 3", "tap btn_buy", "wait 0.5", "screen",
@@ -246,7 +231,7 @@ namespace Game.Tests
         [Fact]
         public void HomeBadgeShowsForAnAffordableGoldSkinOrFullParts()
         {
-            GameProcess game = Player();
+            GameProcess game = new GameProcess();
             game.Run("wait 2", "screen", "key a", "wait 3", "screen", "tap btn_weapon", "wait 1", "tap btn_buy",
                 "tap btn_Home", "wait 1", "screen");
             string[] s = Screens(game);
@@ -264,8 +249,8 @@ namespace Game.Tests
         public void KillsAndChaptersWithTheWeaponUnlockItsSkinsAndRaiseTheBadge()
         {
             // Two kills and one chapter already made with the 98k.
-            GameProcess game = Player("\"Count-UnlockCondition-BulletKill_98k\":{\"i\":2},\"Count-UnlockCondition-PassChapter_98k\":{\"i\":1}");
-            game.Run(Cmds("wait 2", WinChapter, "tap btn_next", "wait 3", "screen", "tap btn_weapon", "wait 1", "screen",
+            GameProcess game = GameProcess.WithSave("\"Count-UnlockCondition-BulletKill_98k\":{\"i\":2},\"Count-UnlockCondition-PassChapter_98k\":{\"i\":1}");
+            game.Run(GameProcess.Cmds("wait 2", GameProcess.WinChapter, "tap btn_next", "wait 3", "screen", "tap btn_weapon", "wait 1", "screen",
                 "tap btn_Home", "wait 1", "screen"));
             string[] s = Screens(game);
             Assert.Equal("1", game.Pref("Count-WeaponSkin-98k_1"));
@@ -281,9 +266,9 @@ namespace Game.Tests
         [Fact]
         public void ToastsShowUnderTheTopCanvasAndGoAndTheGoldLabelCounts()
         {
-            GameProcess game = Player();
+            GameProcess game = new GameProcess();
             string[] watch = Enumerable.Range(0, 30).SelectMany(i => new[] { "wait 0.1", "screen" }).ToArray();
-            game.Run(Cmds("wait 2", "key a", watch,
+            game.Run(GameProcess.Cmds("wait 2", "key a", watch,
                 "tap btn_weapon", "wait 1", "tap btn_Right", "wait 1", "tap btn_unlock", "wait 0.3", "screen", "wait 2", "screen",
                 "tap btn_Home", "wait 1", "down TouchPanel", "wait 0.5", "drag 540 1200", "wait 2", "up", "wait 1.5", "screen",
                 "wait 4", "screen", "key n", "wait 1.5", "screen", "wait 3", "screen"));

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -7,26 +6,20 @@ namespace Game.Tests
     /// <summary>WinPanel, the chapter's reward screen, and the progress it hands on.</summary>
     public class WinTests
     {
-        /// <summary>Starts the chapter with a shot, then ends its three levels with the debug key.</summary>
-        static readonly string[] WinChapter =
-        {
-            "down TouchPanel", "wait 0.5", "up", "wait 6", "key n", "wait 5", "key n", "wait 5", "key n", "wait 3",
-        };
-
         static string[] Play(int chapters, params string[] end) =>
             new[] { "wait 2" }.Concat(Enumerable.Range(0, chapters).SelectMany(i =>
-                i == 0 ? WinChapter : new[] { "tap btn_next", "wait 3" }.Concat(WinChapter))).Concat(end).ToArray();
+                i == 0 ? GameProcess.WinChapter : new[] { "tap btn_next", "wait 3" }.Concat(GameProcess.WinChapter))).Concat(end).ToArray();
 
         [Fact]
         public void ChapterWonOpensWinPanelAndNextStartsTheNextChapterAtHome()
         {
             GameProcess game = new GameProcess();
             game.Run(Play(1, "screen", "tap btn_next", "wait 3", "screen"));
-            string win = game.After("wait 3\n> screen");
-            Assert.Contains("WinPanel(Clone)", game.Output);
-            Assert.Contains("tx_chapter \"Chapter 1\"", game.Output);
-            Assert.Contains("tx_gold \"", game.Output);
-            string home = game.After("screen");
+            string[] screens = game.Output.Split("> screen\n");
+            string win = screens[1], home = screens[2];
+            Assert.Contains("WinPanel(Clone)", win);
+            Assert.Contains("tx_chapter \"Chapter 1\"", win);
+            Assert.Contains("tx_gold \"", win);
             Assert.DoesNotContain("WinPanel", home);
             Assert.Contains("tx_level \"Chapter 2\"", home);
             Assert.Equal("2", game.Pref("GA-ChapterIndex"));
@@ -63,12 +56,9 @@ namespace Game.Tests
         [Fact]
         public void TheStyleSwitchesAtTheIntervalAndNextLoadsItsScene()
         {
-            GameProcess game = new GameProcess();
-            Directory.CreateDirectory(game.DataDir);
             // A player who has won nine chapters since the last style change.
-            File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"),
-                "{\"Init-1.0.8(0)\":{\"i\":1},\"Sign-SceneStyle-NowSceneStyle\":{\"i\":0}," +
-                "\"Sign-SceneStyle-LastSceneStyle\":{\"i\":1},\"S-SceneStyleChange\":{\"i\":9}}");
+            GameProcess game = GameProcess.WithSave("\"Init-1.0.8(0)\":{\"i\":1},\"Sign-SceneStyle-NowSceneStyle\":{\"i\":0}," +
+                "\"Sign-SceneStyle-LastSceneStyle\":{\"i\":1},\"S-SceneStyleChange\":{\"i\":9}");
             game.Run(Play(1, "tap btn_next", "wait 3", "screen"));
             Assert.Equal("1", game.Pref("Sign-SceneStyle-NowSceneStyle"));
             Assert.Equal("2", game.Pref("Sign-SceneStyle-LastSceneStyle"));
