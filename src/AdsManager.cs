@@ -67,6 +67,8 @@ public class AdsManager : Singleton<AdsManager>
     {
         if (GameApplication.Instance.IsIncentivizedAdAvailable())
         {
+            // A shown video ends a row of not-ready failures.
+            lastFailType = "";
             GameApplication.Instance.ShowIncentivizedAd
               (
                 (b) =>
@@ -122,19 +124,19 @@ public class AdsManager : Singleton<AdsManager>
     public void SetRewardVideoCD(string key)
     {
         var cdEndTime = System.DateTime.Now;
-        // Remote-set cooldown, default 30 seconds, stored as local DateTime text for
-        // IsRewardVideoCD to read.
+        // Remote-set cooldown, default 30 seconds, stored as local DateTime text in the invariant
+        // culture for IsRewardVideoCD to read.
         cdEndTime = cdEndTime.AddSeconds(RemoteSettings.GetInt("show_rewardVideoCD", 30));
-        PlayerPrefs.SetString(REWARD_VIDEO_COOLDOWN_KEY_PREFIX + key, cdEndTime.ToString());
+        PlayerPrefs.SetString(REWARD_VIDEO_COOLDOWN_KEY_PREFIX + key, cdEndTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
     //取得key的Cd時間
     public System.DateTime GetRewardVideoCDEndTime(string key)
     {
         var cdKey = REWARD_VIDEO_COOLDOWN_KEY_PREFIX + key;
         var Min = System.DateTime.MinValue;
-        // Parsed with the current culture. A missing key reads back as MinValue, so it counts as
-        // no cooldown.
-        return System.DateTime.Parse(PlayerPrefs.GetString(cdKey, Min.ToString()));
+        // Parsed with the invariant culture it was written in. A missing key reads back as
+        // MinValue, so it counts as no cooldown.
+        return System.DateTime.Parse(PlayerPrefs.GetString(cdKey, Min.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
     }
     //是否在cd中
     public bool IsRewardVideoCD(string key)

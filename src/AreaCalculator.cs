@@ -3,12 +3,12 @@
 /// </summary>
 public class AreaCalculator
 {
-    private int CircleArea(int radius)
+    private long CircleArea(int radius)
     {
-        return ((int) (3.1415926535897931 * radius * radius));
+        return ((long) (3.1415926535897931 * radius * radius));
     }
 
-    public int Calculate(int width, int height, int divisor = 0)
+    public long Calculate(int width, int height, int divisor = 0)
     {
         // A positive divisor smaller than the product divides it; otherwise the divisor is
         // subtracted, so 0 leaves it unchanged.

@@ -59,7 +59,8 @@ public class AwardTemplate
 
             AwardTemplate data = new AwardTemplate();
             data.key = values[0];
-            // Numeric cells that fail to parse become 0. They do not raise.
+            // Numeric cells that fail to parse become 0. They do not raise. Decimals are read with a
+            // dot whatever the device's culture.
             int.TryParse(values[1],out data.AwardLevel);
             int.TryParse(values[2],out data.Probability);
             data.ModelName = values[3];
@@ -70,12 +71,12 @@ public class AwardTemplate
             data.GiftGold = values[8];
             data.Earnings = values[9];
             int.TryParse(values[10],out data.Exp);
-            float.TryParse(values[11],out data.AdsPriceSpread);
-            float.TryParse(values[12],out data.OneStarDiscount);
+            float.TryParse(values[11], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out data.AdsPriceSpread);
+            float.TryParse(values[12], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out data.OneStarDiscount);
             int.TryParse(values[13],out data.LevelCoefficientA);
             int.TryParse(values[14],out data.LevelCoefficientB);
-            float.TryParse(values[15],out data.SellPriceCoefficient);
-            float.TryParse(values[16],out data.EarningsCoefficient);
+            float.TryParse(values[15], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out data.SellPriceCoefficient);
+            float.TryParse(values[16], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out data.EarningsCoefficient);
 
             // Add throws on a duplicate key, leaving the table partly filled and marked as
             // initialized.

@@ -37,13 +37,14 @@ public class CurrencyGold : MonoBehaviour
             // screen.
             i_GoldCount = value;
         }, count, 0.3f
-        );
+        ).SetId(this);
 
 
     }
 
     void OnDestroy()
     {
+        DOTween.Kill(this);
         c_CurrencyData.ED_OnBalanceChanged -= OnBalanceChanged;
     }
 

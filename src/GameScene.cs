@@ -612,6 +612,8 @@ public class GameScene : SceneBase
                 sGamePanel.SetBlocksRaycasts(false);
             }
 
+            b_AllCharacterDie = true;
+
             // The end check only runs here if the last shot has finished; otherwise
             // OnOneShotingEnd runs it after that shot.
             if (b_OneShotingEnd)
@@ -619,8 +621,6 @@ public class GameScene : SceneBase
                 sShootingController.b_InGame = false;
                 DetectionGameOver();
             }
-
-            b_AllCharacterDie = true;
         }
     }
 

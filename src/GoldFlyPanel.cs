@@ -59,6 +59,8 @@ public class GoldFlyPanel : EffectWidget
         goldParticleGo.Play(StartPoint, CurrencyGold.Instance.sp_Icon.transform, GoldCount);
 
         var o = new GameObject();
+        // Kept under the panel, so it goes when the panel is destroyed.
+        o.transform.parent = transform;
         o.transform.position = CurrencyGold.Instance.sp_Icon.transform.position;
     }
 

@@ -196,9 +196,9 @@ public class GoodsManager
                 }
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
-            Debug.LogError("回调异常");
+            Debug.LogError("回调异常 " + e);
         }
     }
     /// <summary>

@@ -130,18 +130,21 @@ public class HomePanel : EffectWidget
     void OnClickSetting()
     {
         b_IsOpen = !b_IsOpen;
+        // An earlier tap's tweens are killed, so a quick second tap is not undone by them.
+        DOTween.Kill(s_BtnGroup);
+        DOTween.Kill(s_CanvasGroup);
         if (b_IsOpen)
         {
             // Spacing goes from -77 (buttons stacked) to 10 (fanned out); alpha fades in after 0.1
             // seconds.
-            DOTween.To(() => s_BtnGroup.spacing, s => s_BtnGroup.spacing = s, 10, .3f);
-            DOTween.To(() => s_CanvasGroup.alpha, a => s_CanvasGroup.alpha = a, 1, .15f).SetDelay(.1f);
+            DOTween.To(() => s_BtnGroup.spacing, s => s_BtnGroup.spacing = s, 10, .3f).SetId(s_BtnGroup);
+            DOTween.To(() => s_CanvasGroup.alpha, a => s_CanvasGroup.alpha = a, 1, .15f).SetDelay(.1f).SetId(s_CanvasGroup);
         }
         else
         {
 
-            DOTween.To(() => s_BtnGroup.spacing, s => s_BtnGroup.spacing = s, -77, .3f);
-            DOTween.To(() => s_CanvasGroup.alpha, a => s_CanvasGroup.alpha = a, 0, .15f);
+            DOTween.To(() => s_BtnGroup.spacing, s => s_BtnGroup.spacing = s, -77, .3f).SetId(s_BtnGroup);
+            DOTween.To(() => s_CanvasGroup.alpha, a => s_CanvasGroup.alpha = a, 0, .15f).SetId(s_CanvasGroup);
         }
     }
 

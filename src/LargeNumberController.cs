@@ -84,7 +84,7 @@ public static class LargeNumberController
         //分解參數成數字及指數
         var attriValues = parameter.Split('^');
         var initValue = 0.0f;
-        float.TryParse(attriValues[0], out initValue);
+        float.TryParse(attriValues[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out initValue);
         var power = Dic_UnitPower[attriValues[1]];
         return initValue * Mathf.Pow(10, power);
     }
@@ -155,9 +155,9 @@ public static class LargeNumberController
             if (dic_UnitValue[i].UnitNumber > 0)
             {
                 text += dic_UnitValue[i].UnitNumber.ToString();
-                // The fraction is written only when the next lower block is non-zero, so M=12, K=0
-                // shows "12M".
-                if (i - 1 >= 0 && dic_UnitValue[i - 1].UnitNumber > 0)
+                // The fraction is written only when the next lower block is non-zero and a digit
+                // still fits, so M=12, K=0 shows "12M" and a top block of 1000 shows "1000K".
+                if (i - 1 >= 0 && dic_UnitValue[i - 1].UnitNumber > 0 && text.Length < 4)
                 {
                     text += ".";
                     var removedZero = dic_UnitValue[i - 1].UnitNumber.ToString("d3");
@@ -234,10 +234,9 @@ public static class LargeNumberController
     public static List<ScientificCount> ToScientificCountForFloat(float num)
     {
         // Uses the thousands groups of the "N0" text as blocks, e.g. 1234567 gives "1,234,567",
-        // reversed to 567, 234, 1. This depends on a culture whose group separator is a comma and
-        // whose groups hold three digits.
+        // reversed to 567, 234, 1, written in the invariant culture whatever the device's.
         var list = new List<ScientificCount>();
-        var numStringList = num.ToString("N0").Split(',');
+        var numStringList = num.ToString("N0", System.Globalization.CultureInfo.InvariantCulture).Split(',');
         System.Array.Reverse(numStringList);
         for (int i = 0; i < Dic_UnitKeySort.Count; i++)
         {
@@ -299,8 +298,9 @@ public static class LargeNumberController
     public static string GetUnitSymbol(float num)
     {
         // Truncated log10 picks the unit whose three-digit range holds num, e.g. 45000 gives l=4,
-        // which falls in K (3..5). A value of 10^36 or more returns "∞".
-        var l = (int)Mathf.Log10(num);
+        // which falls in K (3..5). A value below 1, zero included, counts as 0 and gives "@"; a
+        // value of 10^36 or more returns "∞".
+        var l = Mathf.Max(0, (int)Mathf.Log10(num));
         foreach (var value in Dic_UnitPower.Keys)
         {
             if (Dic_UnitPower[value] <= l && l < Dic_UnitPower[value] + 3)
@@ -315,9 +315,9 @@ public static class LargeNumberController
     /// </summary>
     public static int GetUnitNumber(float num)
     {
-        // Same range test returning the power. A value below 1 gives l<=0, which truncates to 0
-        // and returns "@". Values past D return 38.
-        var l = (int)Mathf.Log10(num);
+        // Same range test returning the power. A value below 1, zero included, counts as 0 and
+        // returns "@". Values past D return 38.
+        var l = Mathf.Max(0, (int)Mathf.Log10(num));
         foreach (var value in Dic_UnitPower.Keys)
         {
             if (Dic_UnitPower[value] <= l && l < Dic_UnitPower[value] + 3)
@@ -349,7 +349,7 @@ public static class LargeNumberController
             // The product is rounded to one decimal place. The whole part carries up into the next
             // block by thousands. The tenths become hundreds in the block below, e.g. 2.5 in K
             // adds 500 to "@".
-            var v = lis_a[i].number.ToString("F1").Split('.');
+            var v = lis_a[i].number.ToString("F1", System.Globalization.CultureInfo.InvariantCulture).Split('.');
             int whole = 0;
             int decimalN = 0;
             if (v.Length >= 1)

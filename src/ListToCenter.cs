@@ -36,7 +36,7 @@ public class ListToCenter : MonoBehaviour, IEndDragHandler, IDragHandler
             _container.anchoredPosition = pos;
             
             // Only the x distance ends the easing; y is taken as already matching the target.
-            if (Mathf.Abs(_container.localPosition.x - _targetPos.x) < minDistance)
+            if (Mathf.Abs(_container.anchoredPosition.x - _targetPos.x) < minDistance)
             {
                 _container.anchoredPosition = _targetPos;
                 _centering = false;

@@ -19,7 +19,7 @@ public class MTMoreGameView : MonoBehaviour
     }
 
     void OnDestroy () {
-        LastMoreGameView = null;
+        if (LastMoreGameView == this) LastMoreGameView = null;
     }
 
     public void SetInformation (string gifPath, string name,  string title, string buttonText, string url)

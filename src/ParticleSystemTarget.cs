@@ -129,7 +129,8 @@ public class ParticleSystemTarget : MonoBehaviour
             // Resets the timer high so the sound waits for the next arrival.
             finishSoundPlayTime = 999;
             SampleSound2D.PlayEffect("gold_collect");
-            SKTools.TapticImpact(MTApplication.TapticImpactType.Light);
+            if (needFinishVibrate)
+                SKTools.TapticImpact(MTApplication.TapticImpactType.Light);
         }
     }
 }

@@ -176,9 +176,9 @@ public class PopupTipsPanel : MonoBehaviour
     }
     public void DestroyTips()
     {
-        // Clears both slots no matter which panel is destroyed.
-        mPopupTipsPanel = null;
-        mPopupHeadShotPanel = null;
+        // Clears only the slot of the panel that is destroyed.
+        if (mPopupTipsPanel == this) mPopupTipsPanel = null;
+        if (mPopupHeadShotPanel == this) mPopupHeadShotPanel = null;
         Destroy(gameObject);
     }
 }

@@ -30,9 +30,8 @@ public class RawImageMove : MonoBehaviour
         }
         else
         {
-             // Without adaption Start divides width by 8 while Update divides sizeDelta by 10, so
-             // tiling changes after the first frame.
-             width = mRectTran.rect.width / 8f;
+             // Without adaption the tiling is a tenth of the rect's sizeDelta width, as in Update.
+             width = mRectTran.sizeDelta.x / 10f;
              heigth = 1;
         }
         

@@ -13,7 +13,7 @@ public static class SKTools
     public static Color ColorHx16toRGB(string strHxColor)//传入大写的16进制，比方："FFFF00"
     {
         Color color;
-        if (ColorUtility.TryParseHtmlString(strHxColor, out color))
+        if (ColorUtility.TryParseHtmlString("#" + strHxColor, out color))
         {
             return color;
         }
@@ -797,9 +797,8 @@ public static class SKTools
             absolute = -1;
         }
 
-        // The cast cuts toward zero, so numbers below 1 give power 0 and keep their value; zero
-        // makes Log10 give negative infinity.
-        power = (int)Mathf.Log10(num);
+        // Rounded down, so 0.05 gives 5 and power -2; zero gives 0 and power 0.
+        power = num == 0 ? 0 : Mathf.FloorToInt(Mathf.Log10(num));
         newNum = absolute * num / Mathf.Pow(10, power);
     }
 

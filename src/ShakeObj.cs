@@ -19,6 +19,8 @@ public class ShakeObj : MonoBehaviour
     }
     public void EndShakeCamera()
     {
+        // A shake cut short puts the object back where it started.
+        if (isshakeCamera) this.transform.position = v_StartPos;
         this.isshakeCamera = false;
     }
     public float shakeTime = 0.3f;

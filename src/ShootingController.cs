@@ -145,14 +145,14 @@ public class ShootingController : MonoBehaviour
 
 	public GameObject LoadWeapon(WeaponTemplate temp)
 	{
-		if (go_Weapon != null)
-		{
-			UnityEngine.Object.Destroy(go_Weapon);
-		}
-		// The old weapon is always destroyed, but a new one is created only when the key changes.
-		// Loading the same key again returns the destroyed object.
+		// The old weapon is replaced only when the key changes; loading the same key again returns
+		// the weapon already held.
 		if (temp_Weapon == null || !temp.key.Equals(temp_Weapon.key))
 		{
+			if (go_Weapon != null)
+			{
+				UnityEngine.Object.Destroy(go_Weapon);
+			}
 			temp_Weapon = temp;
 			go_Weapon = Singleton<PoolManager>.Instance.CreatePool(temp.WeaponPrefab, PoolType.Weapon, tran_WeaponParent);
 			go_Weapon.transform.localPosition = Vector3.zero;

@@ -148,7 +148,7 @@ public class ShowRippleEffect : MonoBehaviour
                 length = lengthA;
                 posindex++;
             }
-            else if (i >= randomA + lengthA && i < randomB && posindex == 1)
+            else if (i >= randomA + lengthA && posindex == 1)
             {
                 posrand = randomB;
                 length = lengthB;

@@ -41,6 +41,8 @@ public class TipsPanelGoal : MonoBehaviour {
 
     void Start() {
         InitUI();
+        // Notices added before Start waited for the UI; the first one starts now.
+        Show();
     }
 
 
@@ -60,9 +62,9 @@ public class TipsPanelGoal : MonoBehaviour {
     }
 
     void Show() {
-        // A notice starts only when the queue is non-empty, none is sliding and no pending
-        // slide-out is scheduled; otherwise AddText just leaves it queued.
-        if (mContens.Count > 0&& !mPlaying&& !IsInvoking("InvokTipsOut")) {
+        // A notice starts only when the queue is non-empty, the UI is set up, none is sliding and
+        // no pending slide-out is scheduled; otherwise AddText just leaves it queued.
+        if (mContens.Count > 0&& MoveTips&& !mPlaying&& !IsInvoking("InvokTipsOut")) {
             mPlaying = true;
             Sp_TipsName.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, mContens[0].name);
             // A count below 2 shows no count badge, exactly 2 uses the first badge and above 2

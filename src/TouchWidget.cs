@@ -118,7 +118,8 @@ public class TouchWidget : EffectWidget, IPointerDownHandler,IEventSystemHandler
     }
 
     public void OnPointerUp(PointerEventData eventData) {
-        if (!b_CanTouch) { return; }
+        // A release counts only after a press that counted.
+        if (!b_CanTouch || !IsMoustDown) { return; }
         IsMoustDown = false;
         OnTouchUp(StartScreenPoint, PositionConvert(rectTransform, StartScreenPoint));
     }

@@ -26,13 +26,15 @@ public class UGUIHUD : EffectWidget
     {
         if (Tager && Rect_HUDUI)
         {
-            // A hidden target deactivates this object's children, but nothing here reactivates
-            // them once the target is shown again.
+            // A hidden target deactivates this object's children; they come back with the target.
             if (!Tager.gameObject.activeSelf) {
                 for (int i = 0, iMax = transform.childCount; i < iMax; i++) {
                     transform.GetChild(i).gameObject.SetActive(false);
                 }
             } else {
+                for (int i = 0, iMax = transform.childCount; i < iMax; i++) {
+                    transform.GetChild(i).gameObject.SetActive(true);
+                }
                 HUDFollow(Tager);
             }
         }

@@ -29,9 +29,9 @@ public class UGUISlider : MonoBehaviour
             {
                 progress = MaxValue;
             }
-            // Progress is scaled only when MaxValue is above 1. At or below 1 it is used as the
-            // fill amount directly.
-            if (MaxValue > 1)
+            // Progress is scaled by any positive MaxValue; with none it is used as the fill amount
+            // directly.
+            if (MaxValue > 0)
             {
                 FillRect.fillAmount = progress / MaxValue;
             }

@@ -42,7 +42,7 @@ public class WaittingDialog : MonoBehaviour
         FadeIn();
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         instance = null;
         mCanvasGroup.DOKill();

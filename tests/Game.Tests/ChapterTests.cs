@@ -279,5 +279,17 @@ namespace Game.Tests
             Assert.NotEqual(at, walker.position);
             map.DoDestroy(0);
         }
+
+        [Fact]
+        public void LoadingTheHeldWeaponAgainKeepsIt()
+        {
+            InProcess.Game();
+            ShootingController shooting = GameScene.Instance.sShootingController;
+            WeaponTemplate held = (WeaponTemplate)typeof(ShootingController)
+                .GetField("temp_Weapon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shooting);
+            UnityEngine.GameObject weapon = shooting.LoadWeapon(WeaponTemplate.Tem(held.key));
+            InProcess.Wait(0.1f);
+            Assert.True(weapon != null);
+        }
 }
 }

@@ -220,6 +220,7 @@ namespace Game.Tests
             Assert.Equal(125663, calc.Calculate(10, 20));
             Assert.Equal(2463, calc.Calculate(10, 20, 7));
             Assert.Equal(50, calc.Calculate(2, 3, 10));
+            Assert.Equal(25446900494, calc.Calculate(300, 300));
         }
     }
 }

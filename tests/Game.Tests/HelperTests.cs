@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,9 +24,13 @@ namespace Game.Tests
             Assert.Equal("5.2K", LargeNumberController.ToText(LargeNumberController.ToScientificCountForTemp("5^K.200^@")));
             Assert.Equal("12.34M", LargeNumberController.ToText(LargeNumberController.ToScientificCountForFloat(12345678)));
             Assert.Equal("12M", LargeNumberController.ToText(Big("5,0,12")));
+            Assert.Equal("1000K", LargeNumberController.ToText(Big("5,1000")));
             Assert.Equal("0", new GameObject().AddComponent<Text>().ScientificCountToText(LargeNumberController.Create()));
             Assert.Equal(("G", 9), (LargeNumberController.GetUnitSymbol(4.5e9f), LargeNumberController.GetUnitNumber(4.5e9f)));
             Assert.Equal(("M", -1), (LargeNumberController.GetNewUnitSortSymbol("K"), LargeNumberController.GetNewUnitSortNumber("D")));
+            Assert.Equal(("@", 0), (LargeNumberController.GetUnitSymbol(0), LargeNumberController.GetUnitNumber(0.05f)));
+            LargeNumberController.AnalysisPowerForInt(0.05f, out mantissa, out power);
+            Assert.Equal((0.05f, 0), (mantissa, power));
         }
 
         [Fact]
@@ -38,6 +43,20 @@ namespace Game.Tests
             Assert.Equal("0,1", string.Join(",", k.Take(2).Select(s => s.UnitNumber)));
             Assert.Equal("6.25K", LargeNumberController.ToText(LargeNumberController.Multiplication(Big("500,2"), 2.5f)));
             Assert.Equal("4.5K", LargeNumberController.ToText(LargeNumberController.Multiplication(Big("0,3"), 1.5f)));
+
+            // A device whose culture writes decimals with a comma reads and writes the same numbers.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("6.25K", LargeNumberController.ToText(LargeNumberController.Multiplication(Big("500,2"), 2.5f)));
+                Assert.Equal("12.34M", LargeNumberController.ToText(LargeNumberController.ToScientificCountForFloat(12345678)));
+                Assert.Equal(1500f, LargeNumberController.AnalysisPowerForString("1.5^K"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -83,6 +102,11 @@ namespace Game.Tests
             Assert.Equal("2.5M", text.text);
             SKTools.ToScientificCount(-12345, out float n, out int p);
             Assert.Equal((-1.2345f, 4), (n, p));
+            SKTools.ToScientificCount(0.05f, out n, out p);
+            Assert.Equal((5f, -2), ((float)Math.Round(n, 4), p));
+            SKTools.ToScientificCount(0, out n, out p);
+            Assert.Equal((0f, 0), (n, p));
+            Assert.True(SKTools.ColorHx16toRGB("FFFF00") == new Color(1, 1, 0, 1));
             SKTools.ToPower(12345, 3, out float pow);
             SKTools.ToPower(1, 40, out float tiny);
             Assert.Equal((12.345f, 0f), (pow, tiny));

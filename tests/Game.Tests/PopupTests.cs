@@ -77,7 +77,6 @@ namespace Game.Tests
         {
             InProcess.Game();
             GameObject go = TipsPanelGoal.Create().gameObject;
-            InProcess.Wait(0.1f);
             TipsPanelGoal.sTipsPanelGoal.AddText("icon_a", "t", 1);
             TipsPanelGoal.sTipsPanelGoal.AddText("icon_b", "t", 2);
             TipsPanelGoal.sTipsPanelGoal.AddText("icon_c", "t", 15);

@@ -158,6 +158,9 @@ namespace Game.Tests
             target.gameObject.SetActive(false);
             InProcess.Wait(0.1f);
             Assert.All(hud.transform.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
+            target.gameObject.SetActive(true);
+            InProcess.Wait(0.1f);
+            Assert.All(hud.transform.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
         }
 
         [Fact]
