@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -76,18 +75,11 @@ namespace Game.Tests
             Assert.Equal(2, chapter.Distinct().Count());
 
             // A device whose culture writes decimals with a comma reads the table's dotted decimals.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            InProcess.InCulture("de-DE", () =>
             {
-                AwardTemplate.SetSerializeCsv(Resources.Load<TextAsset>("AwardTemplate").text);
-                Assert.Equal((1.5f, 0.9f, 1.1f, 1.1f), AwardTemplate.Lis().Select(a => (a.AdsPriceSpread, a.OneStarDiscount, a.SellPriceCoefficient, a.EarningsCoefficient)).First());
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
                 ConfigManager.Reset();
-            }
+                Assert.Equal((1.5f, 0.9f, 1.1f, 1.1f), AwardTemplate.Lis().Select(a => (a.AdsPriceSpread, a.OneStarDiscount, a.SellPriceCoefficient, a.EarningsCoefficient)).First());
+            });
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -45,18 +44,12 @@ namespace Game.Tests
             Assert.Equal("4.5K", LargeNumberController.ToText(LargeNumberController.Multiplication(Big("0,3"), 1.5f)));
 
             // A device whose culture writes decimals with a comma reads and writes the same numbers.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            InProcess.InCulture("de-DE", () =>
             {
                 Assert.Equal("6.25K", LargeNumberController.ToText(LargeNumberController.Multiplication(Big("500,2"), 2.5f)));
                 Assert.Equal("12.34M", LargeNumberController.ToText(LargeNumberController.ToScientificCountForFloat(12345678)));
                 Assert.Equal(1500f, LargeNumberController.AnalysisPowerForString("1.5^K"));
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]

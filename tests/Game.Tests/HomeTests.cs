@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -294,7 +293,6 @@ namespace Game.Tests
             InProcess.Game();
             DateTime start = DateTime.Now;
             int chapter = GameArchives.ChapterIndex, gold = GoldCount;
-            CultureInfo culture = CultureInfo.CurrentCulture;
             SetGold(0);
             InProcess.Game();
             void HomeFromChapter(int c)
@@ -327,10 +325,8 @@ namespace Game.Tests
                     MobileSdkStandIn.SetRewardedVideo(true, true);
 
                     // A video cooldown stored before the device's language changed still reads back.
-                    CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
-                    Singleton<AdsManager>.Instance.SetRewardVideoCD("test");
-                    CultureInfo.CurrentCulture = new CultureInfo("en-US");
-                    Assert.True(Singleton<AdsManager>.Instance.IsRewardVideoCD("test"));
+                    InProcess.InCulture("ko-KR", () => Singleton<AdsManager>.Instance.SetRewardVideoCD("test"));
+                    InProcess.InCulture("en-US", () => Assert.True(Singleton<AdsManager>.Instance.IsRewardVideoCD("test")));
 
                     // Haptics within 0.05 s of the last are dropped.
                     Thread.Sleep(100);
@@ -357,7 +353,6 @@ namespace Game.Tests
                 }
                 finally
                 {
-                    CultureInfo.CurrentCulture = culture;
                     MobileSdkStandIn.SetRewardedVideo(true, true);
                     MobileSdkStandIn.SetSubscribed(false);
                     PlayerPrefsManager.SetInt("GA-ChapterIndex", chapter);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -35,5 +36,14 @@ namespace Game.Tests
         public static void Wait(float seconds) => Program.Wait(seconds);
 
         public static GameObject Find(string name) => Program.FindActive(name);
+
+        /// <summary>Runs body as on a device set to the named culture, then goes back to the one before.</summary>
+        public static void InCulture(string name, Action body)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try { body(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
     }
 }
