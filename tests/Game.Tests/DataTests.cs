@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The tables and views in Resources (issue 3/9): every key and path the code and the tables name.</summary>
+    /// <summary>The tables and views in Resources: every key and path the code and the tables name.</summary>
     public class DataTests
     {
         static readonly string[] CodeStrings = { "@1004", "@logo", "@1012", "@1015", "@1018", "@1019", "@1023", "@adsfail", "@adsunload" };

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The editor's bakes as the views run them, and the plank replacer (issue 9/9, group 8).</summary>
+    /// <summary>The editor's bakes as the views run them, and the plank replacer.</summary>
     public class EditorToolTests
     {
         static GameObject View(string path) => Resources.Load<GameObject>(path);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Effects started by Unity callbacks (issue 9/9, group 4).</summary>
+    /// <summary>Effects started by Unity callbacks.</summary>
     public class EffectTests
     {
         /// <summary>What the game prints while act runs.</summary>

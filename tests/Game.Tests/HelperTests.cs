@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Helpers and the save facade (issue 9/9, groups 5 and 6).</summary>
+    /// <summary>Helpers and the save facade.</summary>
     public class HelperTests
     {
         static List<ScientificCount> Big(string cache) => LargeNumberController.ToScientificCountForCache(cache + string.Concat(Enumerable.Repeat(",0", 12 - cache.Split(',').Length)));

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    /// <summary>Home upgrades, offline earnings, the rpg button, the weapon screen, toasts and ads (issue 7/9).</summary>
+    /// <summary>Home upgrades, offline earnings, the rpg button, the weapon screen, toasts and ads.</summary>
     public class HomeTests
     {
         static readonly string[] Shot = { "down TouchPanel", "wait 0.5", "up" };

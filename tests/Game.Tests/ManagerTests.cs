@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The game's managers (issue 2/9) in this process, each test restoring what it changed.</summary>
+    /// <summary>The game's managers in this process, each test restoring what it changed.</summary>
     public class ManagerTests
     {
         [Fact]

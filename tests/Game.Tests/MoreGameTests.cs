@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The promoted-games card (issue 9/9, group 7).</summary>
+    /// <summary>The promoted-games card.</summary>
     public class MoreGameTests
     {
         static MTMoreGameView NewView() => MTUtils.Instantiate("Prefabs/MoreGameTemplate", Make.Canvas.transform).AddComponent<MTMoreGameView>();

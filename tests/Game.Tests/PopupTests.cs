@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Popups and notices (issue 9/9, group 3).</summary>
+    /// <summary>Popups and notices.</summary>
     public class PopupTests
     {
         static Sprite SpriteOf(GameObject go, string name) => MTUtils.FindComponent<Image>(go, name).sprite;

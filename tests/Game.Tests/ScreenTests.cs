@@ -23,7 +23,7 @@ namespace Game.Tests
         public static GameObject Canvas => GameObject.Find("UICanva/Canvas");
     }
 
-    /// <summary>Screens: PanelManager's opening and closing, LosePanel and DebugPanel (issue 9/9, group 1).</summary>
+    /// <summary>Screens: PanelManager's opening and closing, LosePanel and DebugPanel.</summary>
     public class ScreenTests
     {
         static GameObject Mask => MTUtils.FindGameObjectByNameInAllChildren(GameObject.Find("UICanva"), "ScreenMask");

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The plain slips of issue 8/9, each through the code path that shows it.</summary>
+    /// <summary>Plain slips mended in place, each through the code path that shows it.</summary>
     public class SlipTests
     {
         [Fact]

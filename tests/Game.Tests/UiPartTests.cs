@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>UI parts used inside the views (issue 9/9, group 2).</summary>
+    /// <summary>UI parts used inside the views.</summary>
     public class UiPartTests
     {
         /// <summary>A copy of the part named name from a view, under the canvas.</summary>
