@@ -135,7 +135,7 @@ public class ShootingController : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)sTouchPanel)
+		if (sTouchPanel)
 		{
 			sTouchPanel.b_CanTouch = CanTouch;
 		}
@@ -251,41 +251,41 @@ public class ShootingController : MonoBehaviour
 			b_CanTouch = false;
 			Ray ray = new Ray(tran_BulletStartPos.position, tran_BulletStartPos.forward);
 			float bulletTimeScale = GameSetting.Instance.f_BulletTimeScale;
-			int num = 0;
-			bool flag = false;
+			int killCount = 0;
+			bool hitCharacter = false;
 			// First pass: counts the living characters this bullet can kill along the path, up to
 			// the first prop that cannot be pierced.
 			if (bullet.b_Penetrate)
 			{
 				lis_TestShot.Clear();
-				RaycastHit[] array = Physics.CapsuleCastAll(tran_BulletStartPos.position, tran_BulletStartPos.position, f_LethalRadius, tran_BulletStartPos.forward, 500f, lm_Layer);
-				Array.Sort(array, s_RaycastHitComparer);
-				foreach (RaycastHit val in array)
+				RaycastHit[] hits = Physics.CapsuleCastAll(tran_BulletStartPos.position, tran_BulletStartPos.position, f_LethalRadius, tran_BulletStartPos.forward, 500f, lm_Layer);
+				Array.Sort(hits, s_RaycastHitComparer);
+				foreach (RaycastHit hit in hits)
 				{
-					if (val.collider.gameObject.layer == 12 || val.collider.gameObject.layer == 11)
+					if (hit.collider.gameObject.layer == 12 || hit.collider.gameObject.layer == 11)
 					{
-						PropCharacterBody componentInParent = val.collider.GetComponentInParent<PropCharacterBody>();
-						if (componentInParent != null && !componentInParent.sPropCharacter.b_TestOnShoting)
+						PropCharacterBody body = hit.collider.GetComponentInParent<PropCharacterBody>();
+						if (body != null && !body.sPropCharacter.b_TestOnShoting)
 						{
-							lis_TestShot.Add(componentInParent.sPropCharacter);
+							lis_TestShot.Add(body.sPropCharacter);
 							// Flag that keeps several colliders of one character from being
 							// counted twice; it is reset right after the loop.
-							componentInParent.sPropCharacter.b_TestOnShoting = true;
-							flag = true;
-							if (!componentInParent.sPropCharacter.b_IsDie && componentInParent.CanKilled(bullet))
+							body.sPropCharacter.b_TestOnShoting = true;
+							hitCharacter = true;
+							if (!body.sPropCharacter.b_IsDie && body.CanKilled(bullet))
 							{
-								num++;
+								killCount++;
 							}
 						}
 					}
 					else
 					{
-						PropController componentInParent2 = val.collider.GetComponentInParent<PropController>();
-						if (componentInParent2 != null)
+						PropController prop = hit.collider.GetComponentInParent<PropController>();
+						if (prop != null)
 						{
-							componentInParent2.sHitBullet = bullet;
-							componentInParent2.sRaycastHit = val;
-							if (!componentInParent2.b_CanPenetrate)
+							prop.sHitBullet = bullet;
+							prop.sRaycastHit = hit;
+							if (!prop.b_CanPenetrate)
 							{
 								break;
 							}
@@ -299,14 +299,14 @@ public class ShootingController : MonoBehaviour
 			}
 			// Follow mode needs a bullet that pierces enough kills to reach the level's target
 			// count, and at least one kill.
-			if (bullet.b_Penetrate && sMapController.i_TargetCount <= num && num > 0)
+			if (bullet.b_Penetrate && sMapController.i_TargetCount <= killCount && killCount > 0)
 			{
 				ChangeCameraState(CameraState.Follow, bullet.gameObject);
 				bulletTimeScale = GameSetting.Instance.f_FollowTimeScale;
 			}
 			else
 			{
-				if (num > 0 | flag)
+				if (killCount > 0 | hitCharacter)
 				{
 					f_WaitTime = GameSetting.Instance.f_HitCameraWaitTime;
 				}
@@ -328,54 +328,54 @@ public class ShootingController : MonoBehaviour
 			Dictionary<float, ED_Void> dictionary = new Dictionary<float, ED_Void>();
 			if (bullet.b_Penetrate)
 			{
-				int num2 = 0;
-				bool flag2 = false;
-				RaycastHit[] array3 = Physics.CapsuleCastAll(tran_BulletStartPos.position, tran_BulletStartPos.position, f_LethalRadius, tran_BulletStartPos.forward, 500f, lm_Layer);
-				Array.Sort(array3, s_RaycastHitComparer);
+				int hitCount = 0;
+				bool stopped = false;
+				RaycastHit[] hits = Physics.CapsuleCastAll(tran_BulletStartPos.position, tran_BulletStartPos.position, f_LethalRadius, tran_BulletStartPos.forward, 500f, lm_Layer);
+				Array.Sort(hits, s_RaycastHitComparer);
 				lis_TestShot.Clear();
-				for (int j = 0; j < array3.Length; j++)
+				for (int j = 0; j < hits.Length; j++)
 				{
 					ED_ShotingCall = null;
-					RaycastHit val2 = array3[j];
+					RaycastHit hit = hits[j];
 					// Arrival time is distance over speed, minus a lead. Example: 50 m at speed
 					// 100 with a 0.1 lead gives 0.4 s.
-					float num3 = val2.distance / bullet.f_Speed - GameSetting.Instance.f_HitDelayed;
-					if (val2.collider.gameObject.layer == 12 || val2.collider.gameObject.layer == 11)
+					float arrivalTime = hit.distance / bullet.f_Speed - GameSetting.Instance.f_HitDelayed;
+					if (hit.collider.gameObject.layer == 12 || hit.collider.gameObject.layer == 11)
 					{
-						PropCharacterBody componentInParent3 = val2.collider.GetComponentInParent<PropCharacterBody>();
-						if (componentInParent3 != null)
+						PropCharacterBody body = hit.collider.GetComponentInParent<PropCharacterBody>();
+						if (body != null)
 						{
-							if (!componentInParent3.sPropCharacter.b_HitOnShoting)
+							if (!body.sPropCharacter.b_HitOnShoting)
 							{
-								componentInParent3.sHitBullet = bullet;
-								componentInParent3.sRaycastHit = val2;
-								componentInParent3.sPropCharacter.b_HitOnShoting = true;
-								lis_TestShot.Add(componentInParent3.sPropCharacter);
-								if (!componentInParent3.b_CanPenetrate)
+								body.sHitBullet = bullet;
+								body.sRaycastHit = hit;
+								body.sPropCharacter.b_HitOnShoting = true;
+								lis_TestShot.Add(body.sPropCharacter);
+								if (!body.b_CanPenetrate)
 								{
-									flag2 = true;
+									stopped = true;
 								}
-								ED_ShotingCall += componentInParent3.DoBulletHit;
+								ED_ShotingCall += body.DoBulletHit;
 								if (en_CameraState == CameraState.Follow)
 								{
-									num2++;
+									hitCount++;
 									// With a single kill the camera returns on that hit. With
 									// several, time slows on the first hit and the camera returns
 									// on the last.
-									if (num == 1)
+									if (killCount == 1)
 									{
 										ED_ShotingCall += CameraRestoration;
 									}
 									else
 									{
-										if (num2 == 1)
+										if (hitCount == 1)
 										{
 											ED_ShotingCall += delegate
 											{
 												SKTools.TimeSlow(GameSetting.Instance.f_BulletFollowTimeScale, 0.01f);
 											};
 										}
-										if (num2 == num)
+										if (hitCount == killCount)
 										{
 											ED_ShotingCall += CameraRestoration;
 										}
@@ -386,30 +386,30 @@ public class ShootingController : MonoBehaviour
 						else
 						{
 							// A collider on a character layer without a body stops the bullet.
-							flag2 = true;
+							stopped = true;
 						}
 					}
 					else
 					{
-						PropController componentInParent4 = val2.collider.GetComponentInParent<PropController>();
-						if (componentInParent4 != null)
+						PropController prop = hit.collider.GetComponentInParent<PropController>();
+						if (prop != null)
 						{
-							componentInParent4.sHitBullet = bullet;
-							componentInParent4.sRaycastHit = val2;
-							if (!componentInParent4.b_CanPenetrate)
+							prop.sHitBullet = bullet;
+							prop.sRaycastHit = hit;
+							if (!prop.b_CanPenetrate)
 							{
-								flag2 = true;
+								stopped = true;
 							}
-							ED_ShotingCall += componentInParent4.DoBulletHit;
+							ED_ShotingCall += prop.DoBulletHit;
 						}
 						else
 						{
-							flag2 = true;
+							stopped = true;
 						}
 					}
 					// A stop destroys the bullet, and a follow camera also returns at that time;
 					// no later hits are scheduled.
-					if (flag2)
+					if (stopped)
 					{
 						if (en_CameraState == CameraState.Follow)
 						{
@@ -417,15 +417,15 @@ public class ShootingController : MonoBehaviour
 						}
 						ED_ShotingCall += bullet.DoDestroy;
 					}
-					if (dictionary.ContainsKey(num3))
+					if (dictionary.ContainsKey(arrivalTime))
 					{
-						dictionary[num3] += ED_ShotingCall;
+						dictionary[arrivalTime] += ED_ShotingCall;
 					}
 					else
 					{
-						dictionary.Add(num3, ED_ShotingCall);
+						dictionary.Add(arrivalTime, ED_ShotingCall);
 					}
-					if (flag2)
+					if (stopped)
 					{
 						break;
 					}
@@ -447,20 +447,20 @@ public class ShootingController : MonoBehaviour
 				// hit, and no hit reaction is called here.
 				if (Physics.Raycast(ray, out var hitInfo, 500f, lm_Layer))
 				{
-					float num4 = hitInfo.distance / bullet.f_Speed - GameSetting.Instance.f_HitDelayed;
+					float arrivalTime = hitInfo.distance / bullet.f_Speed - GameSetting.Instance.f_HitDelayed;
 					ED_ShotingCall += bullet.DoDestroy;
-					if (dictionary.ContainsKey(num4))
+					if (dictionary.ContainsKey(arrivalTime))
 					{
-						dictionary[num4] += ED_ShotingCall;
+						dictionary[arrivalTime] += ED_ShotingCall;
 					}
 					else
 					{
-						dictionary.Add(num4, ED_ShotingCall);
+						dictionary.Add(arrivalTime, ED_ShotingCall);
 					}
 				}
-				foreach (KeyValuePair<float, ED_Void> item2 in dictionary)
+				foreach (KeyValuePair<float, ED_Void> item in dictionary)
 				{
-					Singleton<TimerManager>.Instance.DoTime(item2.Key, item2.Value);
+					Singleton<TimerManager>.Instance.DoTime(item.Key, item.Value);
 				}
 				sMapController.AnimatorBulletTimeStart(bulletTimeScale);
 			}
@@ -500,23 +500,23 @@ public class ShootingController : MonoBehaviour
 		}
 		SampleSound2D.PlayEffect(temp_Weapon.ShotSound);
 		SKTools.TapticImpact(TapticImpactType.Heavy);
-		GameObject val = Singleton<PoolManager>.Instance.CreatePool(temp_Weapon.BulletPrefab, PoolType.Bullet);
-		if (val != null)
+		GameObject bulletObject = Singleton<PoolManager>.Instance.CreatePool(temp_Weapon.BulletPrefab, PoolType.Bullet);
+		if (bulletObject != null)
 		{
-			val.SetActive(true);
-			sCameraMove.Target = val;
-			BulletController component = val.GetComponent<BulletController>();
-			if ((bool)component)
+			bulletObject.SetActive(true);
+			sCameraMove.Target = bulletObject;
+			BulletController bullet = bulletObject.GetComponent<BulletController>();
+			if (bullet)
 			{
-				component.transform.position = tran_BulletStartPos.position;
-				component.transform.eulerAngles = tran_BulletStartPos.eulerAngles;
-				component.Fire(ShotCamera.transform.forward);
+				bullet.transform.position = tran_BulletStartPos.position;
+				bullet.transform.eulerAngles = tran_BulletStartPos.eulerAngles;
+				bullet.Fire(ShotCamera.transform.forward);
 			}
 			if (this.ED_OnDoShoting != null)
 			{
 				this.ED_OnDoShoting();
 			}
-			return component;
+			return bullet;
 		}
 		return null;
 	}
