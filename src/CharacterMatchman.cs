@@ -24,39 +24,39 @@ public class CharacterMatchman : CharacterController
         tran_LiftPoint = MTUtils.FindGameObjectByNameInAllChildren(gameObject, "LiftPoint").transform;
         sCollider = gameObject.GetComponent<Collider>();
         sRigidbody = gameObject.GetComponent<Rigidbody>();
-        Rigidbody[] array = gameObject.GetComponentsInChildren<Rigidbody>();
-        Collider[] array2 = gameObject.GetComponentsInChildren<Collider>();
+        Rigidbody[] rigidbodies = gameObject.GetComponentsInChildren<Rigidbody>();
+        Collider[] colliders = gameObject.GetComponentsInChildren<Collider>();
         an_CharacterAn = gameObject.GetComponent<Animator>();
         an_CharacterAn.enabled = true;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < rigidbodies.Length; i++)
         {
             // Only child bodies on layers 11 or 12 join the ragdoll; the root body is excluded and
             // they start kinematic so the Animator drives the pose.
-            if (sRigidbody != array[i] && (array[i].gameObject.layer == 11 || array[i].gameObject.layer == 12))
+            if (sRigidbody != rigidbodies[i] && (rigidbodies[i].gameObject.layer == 11 || rigidbodies[i].gameObject.layer == 12))
             {
-                lis_Rigidbody.Add(array[i]);
-                array[i].isKinematic = true;
+                lis_Rigidbody.Add(rigidbodies[i]);
+                rigidbodies[i].isKinematic = true;
             }
         }
 
-        for (int j = 0; j < array2.Length; j++)
+        for (int j = 0; j < colliders.Length; j++)
         {
             // Every child collider except the root one is kept and turned on as solid, so the
             // limbs can collide once the ragdoll goes limp.
-            if (sCollider != array2[j])
+            if (sCollider != colliders[j])
             {
-                lis_Collider.Add(array2[j]);
-                array2[j].enabled = true;
-                array2[j].isTrigger = false;
+                lis_Collider.Add(colliders[j]);
+                colliders[j].enabled = true;
+                colliders[j].isTrigger = false;
             }
         }
 
         // Reset so a prop from an earlier setup is not kept when no prop sits under LiftPoint now.
         prop_Pendant = null;
-        PropController componentInChildren = tran_LiftPoint.GetComponentInChildren<PropController>();
-        if (componentInChildren != null)
+        PropController pendant = tran_LiftPoint.GetComponentInChildren<PropController>();
+        if (pendant != null)
         {
-            prop_Pendant = componentInChildren;
+            prop_Pendant = pendant;
             prop_Pendant.transform.parent = tran_LiftPoint;
             prop_Pendant.transform.localPosition = Vector3.zero;
             prop_Pendant.transform.localEulerAngles = Vector3.zero;
@@ -80,7 +80,7 @@ public class CharacterMatchman : CharacterController
                 {
                     // The enemy may be destroyed before the timer fires, so the Animator is
                     // checked first.
-                    if ((bool)an_CharacterAn)
+                    if (an_CharacterAn)
                     {
                         an_CharacterAn.SetTrigger("t_IdleRandom");
                     }
@@ -146,20 +146,20 @@ public class CharacterMatchman : CharacterController
         sCollider.enabled = false;
         sRigidbody.isKinematic = true;
         skin_Renderer.sharedMaterial = skin_MaterialBlack;
-        GameObject gameObject = Singleton<PoolManager>.Instance.CreatePool("scene_popup_gold_fly", PoolType.Effect);
-        gameObject.transform.position = base.transform.position;
-        ParticleSystemTarget component = gameObject.GetComponent<ParticleSystemTarget>();
+        GameObject goldFly = Singleton<PoolManager>.Instance.CreatePool("scene_popup_gold_fly", PoolType.Effect);
+        goldFly.transform.position = base.transform.position;
+        ParticleSystemTarget particle = goldFly.GetComponent<ParticleSystemTarget>();
         // The particle count is one more than the gold amount; for a gold amount of 5, 6 coins
         // fly.
-        component.Play(component.transform.position, GameScene.Instance.sShootingController.GetGoldTarget(), GameSetting.Instance.i_KillCharacterPopupGold + 1);
-        component.ED_OnPlayEnd = (ED_Void)Delegate.Combine(component.ED_OnPlayEnd, (ED_Void)delegate
+        particle.Play(particle.transform.position, GameScene.Instance.sShootingController.GetGoldTarget(), GameSetting.Instance.i_KillCharacterPopupGold + 1);
+        particle.ED_OnPlayEnd += delegate
         {
             Singleton<CurrencyManager>.Instance.Add(CurrencyType.Gold, GameSetting.Instance.i_KillCharacterPopupGold, "KillCharacter");
             ED_OnGoldFlyEnd?.Invoke(GameSetting.Instance.i_KillCharacterPopupGold);
             // Cleared after one call so listeners get the gold amount only once.
             ED_OnGoldFlyEnd = null;
-        });
-        Singleton<PoolManager>.Instance.TimingRecycleObj(5f, gameObject);
+        };
+        Singleton<PoolManager>.Instance.TimingRecycleObj(5f, goldFly);
         ThrowPendant();
     }
 
