@@ -5,7 +5,7 @@ public class AreaCalculator
 {
     private long CircleArea(int radius)
     {
-        return ((long) (3.1415926535897931 * radius * radius));
+        return (long) (System.Math.PI * radius * radius);
     }
 
     public long Calculate(int width, int height, int divisor = 0)
