@@ -95,14 +95,14 @@ public static class LargeNumberController
     /// </summary>
     public static void AnalysisPowerForInt(float num, out float newNum, out int power)
     {
-        var symbol = 1;
+        var sign = 1;
         if (num < 0)
         {
             num *= -1;
-            symbol = -1;
+            sign = -1;
         }
         power = LargeNumberController.GetUnitNumber(num);//log10
-        newNum = (symbol * num) / Mathf.Pow(10, power);
+        newNum = (sign * num) / Mathf.Pow(10, power);
     }
 
     #region 數字比較
@@ -255,18 +255,18 @@ public static class LargeNumberController
     {
         // Returns the next index up from symbol, or -1 for an unknown symbol or for "D", the top
         // unit.
-        var list = -1;
+        var next = -1;
         foreach (var value in Dic_UnitKeySort.Keys)
         {
             if (Dic_UnitKeySort[value].Equals(symbol))
             {
-                list = value + 1;
+                next = value + 1;
                 break;
             }
         }
 
-        if (Dic_UnitKeySort.ContainsKey(list) == true)
-            return list;
+        if (Dic_UnitKeySort.ContainsKey(next) == true)
+            return next;
         else
             return -1;
     }
@@ -278,17 +278,17 @@ public static class LargeNumberController
     {
         // Same lookup as GetNewUnitSortNumber but returns the letter; returns "" for an unknown
         // symbol or for "D".
-        var num = -1;
+        var next = -1;
         foreach (var value in Dic_UnitKeySort.Keys)
         {
             if (Dic_UnitKeySort[value].Equals(symbol))
             {
-                num = value + 1;
+                next = value + 1;
                 break;
             }
         }
-        if (Dic_UnitKeySort.ContainsKey(num) == true)
-            return Dic_UnitKeySort[num];
+        if (Dic_UnitKeySort.ContainsKey(next) == true)
+            return Dic_UnitKeySort[next];
         else
             return "";
     }
