@@ -457,8 +457,7 @@ public static class SKTools
     ///</summary>
     public static Vector3 V3RotateAround(Vector3 source, float angle, Vector3 axis)
     {
-        Vector3 v = Quaternion.AngleAxis(angle, axis) * source;
-        return v;
+        return Quaternion.AngleAxis(angle, axis) * source;
     }
 
     ///<summary>
@@ -470,8 +469,7 @@ public static class SKTools
     public static Vector3 V3RotateRound(Vector3 position, Vector3 center, Vector3 axis, float angle)
     {
         Vector3 point = Quaternion.AngleAxis(angle, axis) * (position - center);
-        Vector3 resultVec3 = center + point;
-        return resultVec3;
+        return center + point;
     }
 
     #endregion V3 轉向量
@@ -489,8 +487,7 @@ public static class SKTools
         Vector3 aim = a - b;
         // Rotates by -90 degrees about Z, so the result is perpendicular only in the XY plane and
         // has unit length when a and b differ.
-        Vector3 o = Quaternion.Euler(0, 0, -90f) * aim.normalized;
-        return o;
+        return Quaternion.Euler(0, 0, -90f) * aim.normalized;
     }
 
     #endregion V3 垂直方向
@@ -625,8 +622,7 @@ public static class SKTools
         {
             // The value is read as text and converted, so a missing key, a null value or text that
             // does not parse as T all return the fallback.
-            T Key = (T)Convert.ChangeType(Json_LineData[key].ToString(), typeof(T));
-            return Key;
+            return (T)Convert.ChangeType(Json_LineData[key].ToString(), typeof(T));
         }
         catch (Exception)
         {
@@ -642,11 +638,11 @@ public static class SKTools
     {
         System.Random ran = new System.Random();
         List<T> ls = new List<T>();
-        foreach (T num in myList)
+        foreach (T item in myList)
         {
             // Inserting each item at a random slot from 0 to the current count gives a shuffled
             // copy; the source list is left as is.
-            ls.Insert(ran.Next(ls.Count + 1), num);
+            ls.Insert(ran.Next(ls.Count + 1), item);
         }
         return ls;
     }
@@ -659,14 +655,14 @@ public static class SKTools
         // A new System.Random per call is seeded from the clock, so calls in quick succession may
         // give the same order.
         System.Random ran = new System.Random();
-        List<T> o = new List<T>();
+        List<T> picks = new List<T>();
         for (int i = 0; i < count; i++)
         {
-            int _rr = ran.Next(ls.Count);
-            o.Add(ls[_rr]);
-            ls.RemoveAt(_rr);
+            int index = ran.Next(ls.Count);
+            picks.Add(ls[index]);
+            ls.RemoveAt(index);
         }
-        return o;
+        return picks;
     }
 
     #endregion 隨機抽取
@@ -789,17 +785,17 @@ public static class SKTools
     /// <param name="power"></param>
     public static void ToScientificCount(float num, out float newNum, out int power)
     {
-        int absolute = 1;
+        int sign = 1;
 
         if (num < 0)
         {
             num = num * -1;
-            absolute = -1;
+            sign = -1;
         }
 
         // Rounded down, so 0.05 gives 5 and power -2; zero gives 0 and power 0.
         power = num == 0 ? 0 : Mathf.FloorToInt(Mathf.Log10(num));
-        newNum = absolute * num / Mathf.Pow(10, power);
+        newNum = sign * num / Mathf.Pow(10, power);
     }
 
     public static void ToPower(float num, int oldpower, out float newNum)
@@ -815,15 +811,15 @@ public static class SKTools
     #region Other
 
     /// <summary>
-    /// 慢動作 讓Time.timeScale 從目前值漸變到 from
+    /// 慢動作 讓Time.timeScale 從目前值漸變到 endValue
     /// </summary>
-    /// <param name="from"></param>
+    /// <param name="endValue"></param>
     /// <param name="tweentime"></param>
-    public static void TimeSlow(float from, float tweentime)
+    public static void TimeSlow(float endValue, float tweentime)
     {
         // SetUpdate(true) runs the tween on unscaled time, so it still finishes while the time
         // scale is near zero; physics steps shrink with the time scale.
-        DOTween.To(() => Time.timeScale, (a) => { Time.timeScale = a; Time.fixedDeltaTime = GameSetting.Instance.f_FixedDeltaTime * Time.timeScale; }, from, tweentime).SetUpdate(true);
+        DOTween.To(() => Time.timeScale, (a) => { Time.timeScale = a; Time.fixedDeltaTime = GameSetting.Instance.f_FixedDeltaTime * Time.timeScale; }, endValue, tweentime).SetUpdate(true);
     }
 
     /// <summary>
