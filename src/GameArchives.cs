@@ -373,18 +373,18 @@ public class GameArchives
                 switch (strs[i])
                 {
                     case "1":
-                        int levelup1 = int.Parse(strs[i + 1]);
-                        PlayerPrefs.SetInt("UnClock-LockLevel", levelup1);
-                        AnalyticsManager.Send("UnlockLock", new Dictionary<string, object>() { { "locklevel", levelup1 } }, false);
+                        int lockLevel = int.Parse(strs[i + 1]);
+                        PlayerPrefs.SetInt("UnClock-LockLevel", lockLevel);
+                        AnalyticsManager.Send("UnlockLock", new Dictionary<string, object>() { { "locklevel", lockLevel } }, false);
                         break;
                     case "2":
-                        int levelup2 = int.Parse(strs[i + 1]);
-                        PlayerPrefs.SetInt("UnClock-AwardLevel", levelup2);
-                        AnalyticsManager.Send("UnlockAward", new Dictionary<string, object>() { { "awardlevel", levelup2 } }, false);
+                        int awardLevel = int.Parse(strs[i + 1]);
+                        PlayerPrefs.SetInt("UnClock-AwardLevel", awardLevel);
+                        AnalyticsManager.Send("UnlockAward", new Dictionary<string, object>() { { "awardlevel", awardLevel } }, false);
                         break;
                     case "4":
-                        int levelup3 = int.Parse(strs[i + 1]);
-                        PlayerPrefs.SetInt("UnClock-GoldLevel", levelup3);
+                        int goldLevel = int.Parse(strs[i + 1]);
+                        PlayerPrefs.SetInt("UnClock-GoldLevel", goldLevel);
                         break;
                     default: break;
                 }
@@ -413,16 +413,16 @@ public class GameArchives
                             switch (strs[k])
                             {
                                 case "1":
-                                    int levelup = int.Parse(strs[k + 1]);
-                                    PlayerPrefs.SetInt("UnClock-LockLevel", levelup);
+                                    int lockLevel = int.Parse(strs[k + 1]);
+                                    PlayerPrefs.SetInt("UnClock-LockLevel", lockLevel);
                                     break;
                                 case "2":
-                                    int levelup2 = int.Parse(strs[k + 1]);
-                                    PlayerPrefs.SetInt("UnClock-AwardLevel", levelup2);
+                                    int awardLevel = int.Parse(strs[k + 1]);
+                                    PlayerPrefs.SetInt("UnClock-AwardLevel", awardLevel);
                                     break;
                                 case "4":
-                                    int levelup3 = int.Parse(strs[k + 1]);
-                                    PlayerPrefs.SetInt("UnClock-GoldLevel", levelup3);
+                                    int goldLevel = int.Parse(strs[k + 1]);
+                                    PlayerPrefs.SetInt("UnClock-GoldLevel", goldLevel);
                                     break;
                                 default: break;
                             }
