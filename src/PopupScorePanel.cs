@@ -83,9 +83,9 @@ public class PopupScorePanel : EffectWidget
         if(Score >= 3)
         {
             // From 3 up a pooled coin effect spawns and is recycled after two seconds.
-            GameObject obj = PoolManager.Instance.CreatePool("Shop/gold", PoolType.None);
-            obj.transform.position = Effect_Pupou.transform.position;
-            PoolManager.Instance.TimingRecycleObj(2f, obj);
+            GameObject coin = PoolManager.Instance.CreatePool("Shop/gold", PoolType.None);
+            coin.transform.position = Effect_Pupou.transform.position;
+            PoolManager.Instance.TimingRecycleObj(2f, coin);
         }
 
         char[] chars = score.ToString().ToCharArray();
