@@ -87,9 +87,9 @@ public class WeaponItem : LoadDataTool
         }
         // The skin code goes to ViewSkin. An equipped weapon shows its equipped skin, an owned one
         // shows "_0", one with enough parts to unlock shows "_-1", and anything else shows "-2".
-        string str_useSkin = GoodsManager.GetUseGoods(GoodsType.Weapon, "98k");
+        string str_useWeapon = GoodsManager.GetUseGoods(GoodsType.Weapon, "98k");
         string str_skin = "-2";
-        if (str_useSkin.Equals(temp_weapon.key))
+        if (str_useWeapon.Equals(temp_weapon.key))
         {
             str_skin = GoodsManager.GetUseGoods(GoodsType.WeaponSkin, temp_weapon.key + "_0");
         }

@@ -49,12 +49,12 @@ public class WeaponSkin : LoadDataTool
         string str_skin = GoodsManager.GetUseGoods(GoodsType.WeaponSkin, temp.key + "_0");
         str_NowSkin = str_skin;
 
-        Texture mat = Resources.Load<Texture>("Entities/Textures/skin_" + str_skin);
+        Texture texture = Resources.Load<Texture>("Entities/Textures/skin_" + str_skin);
         for (int i = 0; i < lis_MeshRenderer.Count; i++)
         {
             // Writing to sharedMaterial changes the asset used by every renderer sharing it, not
             // just this weapon.
-            lis_MeshRenderer[i].sharedMaterial.mainTexture = mat;
+            lis_MeshRenderer[i].sharedMaterial.mainTexture = texture;
         }
     }
 
@@ -75,11 +75,11 @@ public class WeaponSkin : LoadDataTool
             }
             else
             {
-                Texture mat = Resources.Load<Texture>("Entities/Textures/skin_" + index);
+                Texture texture = Resources.Load<Texture>("Entities/Textures/skin_" + index);
                 for (int i = 0; i < lis_MeshRenderer.Count; i++)
                 {
                     lis_MeshRenderer[i].sharedMaterial = mat_have_skin;
-                    lis_MeshRenderer[i].sharedMaterial.mainTexture = mat;
+                    lis_MeshRenderer[i].sharedMaterial.mainTexture = texture;
                 }
             }
         }
