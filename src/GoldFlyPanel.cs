@@ -28,7 +28,7 @@ public class GoldFlyPanel : EffectWidget
         // flight runs.
         Singleton<TimerManager>.Instance.DoTime(5f, DirectDestroy);
         if (CurrencyGold.Instance.sp_Icon != null)
-            GoldFly3();
+            GoldFly();
 
         if (!b_LargeNumber)
         {
@@ -53,7 +53,7 @@ public class GoldFlyPanel : EffectWidget
 
 
 
-    void GoldFly3()
+    void GoldFly()
     {
         
         goldParticleGo.Play(StartPoint, CurrencyGold.Instance.sp_Icon.transform, GoldCount);
