@@ -50,11 +50,11 @@ public class RPGButton : EffectWidget
 
     private void UpdateRPGData()
     {
-        int temp = GoodsManager.GetCount(GoodsType.WeaponDebris, "rpg");
-        if (temp >= 40)
+        int parts = GoodsManager.GetCount(GoodsType.WeaponDebris, "rpg");
+        if (parts >= 40)
         {
             an_RPGButton.SetBool("b_free", true);
-            slider_progress.Value = temp;
+            slider_progress.Value = parts;
             go_AdsImage.SetActive(false);
         }
         else
@@ -62,7 +62,7 @@ public class RPGButton : EffectWidget
             an_RPGButton.SetBool("b_free", false);
             // The bar animates toward the count while under forty. At forty or more it is set
             // directly.
-            slider_progress.TweenAdd(temp);
+            slider_progress.TweenAdd(parts);
             go_AdsImage.SetActive(true);
         }
     }
@@ -82,11 +82,11 @@ public class RPGButton : EffectWidget
 
     private void OnClickBtn()
     {
-        int temp = GoodsManager.GetCount(GoodsType.WeaponDebris, "rpg");
-        if (temp >= 40)
+        int parts = GoodsManager.GetCount(GoodsType.WeaponDebris, "rpg");
+        if (parts >= 40)
         {
             // All held parts are spent, not just forty, so any surplus is lost.
-            GoodsManager.ExpendGoods(GoodsType.WeaponDebris, "rpg", temp, "null");
+            GoodsManager.ExpendGoods(GoodsType.WeaponDebris, "rpg", parts, "null");
             UseRpg();
         }
         else

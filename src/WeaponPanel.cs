@@ -238,7 +238,7 @@ public class WeaponPanel : EffectWidget
             }
             else
             {
-                string str_temp = sTemp.key.Split('_')[0];
+                string str_weaponKey = sTemp.key.Split('_')[0];
                 SKTools.SetText(tx_Tips, string.Format(StringTemplate.Tem(sTemp.UnlockExplain).text, sTemp.Condition));
 
                 int count = 0;
@@ -246,11 +246,11 @@ public class WeaponPanel : EffectWidget
                 // weapon's key prefix. Other types stay at 0.
                 if (sTemp.UnclockType == 1)
                 {
-                    count = GoodsManager.GetCount(GoodsType.UnlockCondition, UnlockCondition.BulletKill.ToString() + "_" + str_temp);
+                    count = GoodsManager.GetCount(GoodsType.UnlockCondition, UnlockCondition.BulletKill.ToString() + "_" + str_weaponKey);
                 }
                 else if (sTemp.UnclockType == 5)
                 {
-                    count = GoodsManager.GetCount(GoodsType.UnlockCondition, UnlockCondition.PassChapter.ToString() + "_" + str_temp);
+                    count = GoodsManager.GetCount(GoodsType.UnlockCondition, UnlockCondition.PassChapter.ToString() + "_" + str_weaponKey);
                 }
 
                 btn_ok.gameObject.SetActive(false);
