@@ -61,11 +61,11 @@ public class EasyTouch : EffectWidget
     /// </summary>
     public Vector2 PositionConvert(Transform tran,Vector2 pos)
     {
-        Vector2 vec;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran.parent.GetComponent<RectTransform>(), pos, TheCanvas.worldCamera, out vec);
+        Vector2 localPos;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran.parent.GetComponent<RectTransform>(), pos, TheCanvas.worldCamera, out localPos);
 
 
-        return vec;
+        return localPos;
 
 
 

@@ -160,8 +160,7 @@ public class UGUIAnimationEvent : MonoBehaviour
     {
 
         AnimationClip tClip = An_OverrideController[clipname];
-        var f = tClip.events;
-        List<AnimationEvent> tList = new List<AnimationEvent>(f);
+        List<AnimationEvent> tList = new List<AnimationEvent>(tClip.events);
 
         for (int i = 0; i < tList.Count;)
         {

@@ -65,14 +65,14 @@ public class UGUIDrag : MonoBehaviour
     void DragUI(PointerEventData t) {
         // Positions are taken in the parent's local space, so the delta applies directly to
         // anchoredPosition.
-        Vector2 newPos = PositionConvert(transform, t.position) - StartPos;
+        Vector2 delta = PositionConvert(transform, t.position) - StartPos;
         StartPos = PositionConvert(transform, t.position);
         if (isCanDrag) {
-            RectSelf.anchoredPosition += newPos;
+            RectSelf.anchoredPosition += delta;
         }
 
         if (Event_Draging3Param != null) {
-            Event_Draging3Param(RectSelf, PositionConvert(transform, t.position),newPos);
+            Event_Draging3Param(RectSelf, PositionConvert(transform, t.position),delta);
         }
 
         if (Event_Draging != null)
