@@ -146,19 +146,19 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        int n = m_nowPage;
+        int next = m_nowPage;
 
         // Direction is the sign of the offset from the current page's resting value.
-        int multiple = scrollRect.horizontalNormalizedPosition - m_nowPage * m_pageAreaSize >= 0f ? 1 : -1;
+        int direction = scrollRect.horizontalNormalizedPosition - m_nowPage * m_pageAreaSize >= 0f ? 1 : -1;
 
         // Turns the page when dragged past m_dragNum tenths of a page (3 gives 30%) or on any drag
         // shorter than half a second.
         if (Mathf.Abs(scrollRect.horizontalNormalizedPosition - m_nowPage * m_pageAreaSize) >= (m_pageAreaSize / 10.0f * m_dragNum) ||
 		(Time.realtimeSinceStartup - StartDragTime) < 0.5f)
         {
-            n += multiple;
+            next += direction;
         }
-        ChangePage(n);
+        ChangePage(next);
     }
 
     /// <summary>

@@ -66,23 +66,23 @@ public class UGUIToggleGroup : MonoBehaviour
         lis_Item.Clear();
         for (int i = 0; i < i_ToggleCount; i++)
         {
-            GameObject obj = this.mFun_InstantiateItem(i);
-            Toggle toggle = obj.GetComponent<Toggle>();
+            GameObject item = this.mFun_InstantiateItem(i);
+            Toggle toggle = item.GetComponent<Toggle>();
             toggle.onValueChanged.AddListener(OnToggleChange);
             // The name is the index that OnToggleChange parses back, so renaming an item breaks
             // the reported index.
-            obj.name = i.ToString();
-            obj.transform.parent = transform;
-            obj.transform.localScale = Vector3.one;
-            obj.gameObject.SetActive(true);
+            item.name = i.ToString();
+            item.transform.parent = transform;
+            item.transform.localScale = Vector3.one;
+            item.gameObject.SetActive(true);
             lis_Item.Add(toggle);
         }
     }
 
-    void OnToggleChange(bool b)
+    void OnToggleChange(bool isOn)
     {
         // Only the toggle turning on reports, giving one callback per switch.
-        if (b)
+        if (isOn)
         {
             // Only toggles registered with sToggleGroup are found here.
             foreach (Toggle child in sToggleGroup.ActiveToggles())
