@@ -20,7 +20,6 @@ public class CombineMeshes : MonoBehaviour
 
             // Renderers must line up index for index with the filters, because submesh i is drawn
             // with materials[i].
-            MeshRenderer meshRenders = meshRender[i];
             materials[i] = meshRender[i].sharedMaterial;
 
             combine[i].mesh = meshFilters[i].sharedMesh;

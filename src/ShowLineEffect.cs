@@ -46,10 +46,10 @@ public class ShowLineEffect : MonoBehaviour
         {
             // Spreads points evenly across x from 0 to 1; with PointCount 10 the step is 1/9.
             // PointCount must be at least 2 or this divides by zero.
-            float linePosition = (1.0f / ((float)PointCount - 1)) * (float)i;
+            float linePosition = (1.0f / ((float)PointCount - 1)) * i;
             // Perlin noise lies roughly in 0..1, so subtracting 0.5 centres the wave on y = 0.
             float waveSample = (Mathf.PerlinNoise((linePosition) * rate + Time.time * moveSpeed, 0f) - 0.5f);
-            points[i] = new Vector3(linePosition, (float)(waveSample * strengh), 0);
+            points[i] = new Vector3(linePosition, waveSample * strengh, 0);
         }
 
         line.SetPositions(points);
@@ -59,9 +59,9 @@ public class ShowLineEffect : MonoBehaviour
     {
         for (int i = 0; i < PointCount; i++)
         {
-            float linePosition = (1.0f / ((float)PointCount - 1)) * (float)i;
+            float linePosition = (1.0f / ((float)PointCount - 1)) * i;
             float waveSample = (Mathf.PerlinNoise((linePosition) * rate, 0f) - 0.5f);
-            points[i] = new Vector3(linePosition, (float)(waveSample * strengh), 0);
+            points[i] = new Vector3(linePosition, waveSample * strengh, 0);
         }
 
         line.SetPositions(points);
@@ -83,7 +83,7 @@ public class ShowLineEffect : MonoBehaviour
                 }
                 else
                 {
-                    points[i] = new Vector3(points[i].x, (float)((Mathf.PerlinNoise(Time.time * rate, 0f) - 0.5f) * strengh), points[i].z);
+                    points[i] = new Vector3(points[i].x, (Mathf.PerlinNoise(Time.time * rate, 0f) - 0.5f) * strengh, points[i].z);
                 }
             }
             m_updatetime = 0f;

@@ -167,8 +167,8 @@ public class ShowRippleEffect : MonoBehaviour
             {
                 // At i == posrand + 1 the divisor is zero; the float division then gives infinity
                 // rather than an exception.
-                float f = (float)(Mathf.PerlinNoise((1f / ((float)i - posrand - 1) * i) * rate, 0f) * (Amplitude * Random.Range(1f, 1.3f)));
-                Pixels[i] = f;
+                float columnHeight = Mathf.PerlinNoise((1f / ((float)i - posrand - 1) * i) * rate, 0f) * (Amplitude * Random.Range(1f, 1.3f));
+                Pixels[i] = columnHeight;
 
                 /*起始环绕*/
                 if(i == posrand)
@@ -177,8 +177,7 @@ public class ShowRippleEffect : MonoBehaviour
                     // random damping; the j > 0 check keeps the index in range.
                     for (int j = i; j > i - 10 && j > 0; j--)
                     {
-                        float it = f * (10 - i + j) / 10 * Random.Range(0.3f, 1f);
-                        Pixels[j] = it;
+                        Pixels[j] = columnHeight * (10 - i + j) / 10 * Random.Range(0.3f, 1f);
                     }
                 }
                 /*结尾环绕*/
@@ -188,8 +187,7 @@ public class ShowRippleEffect : MonoBehaviour
                     // stopping at the array end.
                     for (int j = posrand + length; j < posrand + length + 10 && j < Pixels.Length; j++)
                     {
-                        float it = f * (10 - (j - posrand - length + 1)) / 10 * Random.Range(0.3f, 1f);
-                        Pixels[j] = it;
+                        Pixels[j] = columnHeight * (10 - (j - posrand - length + 1)) / 10 * Random.Range(0.3f, 1f);
                     }
                 }
             }
@@ -199,25 +197,25 @@ public class ShowRippleEffect : MonoBehaviour
     private void UpdateRipple()
     {
         /*背景色*/
-        Color[] _colors = new Color[width * height];
-        for (int i = 0; i < _colors.Length; i++)
+        Color[] colors = new Color[width * height];
+        for (int i = 0; i < colors.Length; i++)
         {
-            _colors[i] = color_Backgroud;
+            colors[i] = color_Backgroud;
         }
-        texture.SetPixels(0, 0, width, height, _colors);
+        texture.SetPixels(0, 0, width, height, colors);
 
         /*画波纹*/
-        int halfHeight2 = (int)(height / 2);
+        int halfHeight = height / 2;
         for (int i = 0; i < Pixels.Length; i++)
         {
             // Each frame every column decays toward height 1, so the line settles to a thin band
             // after a burst.
-            var temp = Mathf.Lerp(Pixels[i], 1, time * Time.deltaTime * 2);
-            Pixels[i] = temp;
+            var columnHeight = Mathf.Lerp(Pixels[i], 1, time * Time.deltaTime * 2);
+            Pixels[i] = columnHeight;
             // Draws a vertical bar of height about 2 × value centred on the middle row; SetPixel
             // ignores rows outside the texture.
-            int loopstar = halfHeight2 - (int)temp;
-            int loopend = halfHeight2 + (int)temp;
+            int loopstar = halfHeight - (int)columnHeight;
+            int loopend = halfHeight + (int)columnHeight;
             for (int j = loopstar; j <= loopend; j++)
             {
                 texture.SetPixel(i, j, color_Ripple);
