@@ -55,10 +55,10 @@ public class PoolManager : Singleton<PoolManager>
             }
         }
 
-        GameObject obj = Instantiate(prefab, parent);
-        obj.SetActive(true);
-        mDic_Path[obj.GetInstanceID()] = path;
-        return obj;
+        GameObject created = Instantiate(prefab, parent);
+        created.SetActive(true);
+        mDic_Path[created.GetInstanceID()] = path;
+        return created;
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ public class TimerManager : Singleton<TimerManager>
     /// <summary> Stops every timer whose id equals id (strings by value, objects by identity). </summary>
     public void DoKill(object id)
     {
-        if ((object)id == null)
+        if (id == null)
         {
             return;
         }
