@@ -71,9 +71,9 @@ public class AdsManager : Singleton<AdsManager>
             lastFailType = "";
             GameApplication.Instance.ShowIncentivizedAd
               (
-                (b) =>
+                (watched) =>
                 {
-                    if (b)
+                    if (watched)
                     {
                         s_last_show_ads_time = System.DateTime.Now;
                         //啟動獎勵影片CD換算成秒
@@ -99,7 +99,7 @@ public class AdsManager : Singleton<AdsManager>
                               {"reason","cancel"},
                          });
                     }
-                    completed(b);
+                    completed(watched);
                 }
               );
         }
@@ -126,17 +126,16 @@ public class AdsManager : Singleton<AdsManager>
         var cdEndTime = System.DateTime.Now;
         // Remote-set cooldown, default 30 seconds, stored as local DateTime text in the invariant
         // culture for IsRewardVideoCD to read.
-        cdEndTime = cdEndTime.AddSeconds(RemoteSettings.GetInt("show_rewardVideoCD", 30));
+        cdEndTime = cdEndTime.AddSeconds(RemoteSettings.GetInt("show_rewardVideoCD", rewardVideoCD_Time));
         PlayerPrefs.SetString(REWARD_VIDEO_COOLDOWN_KEY_PREFIX + key, cdEndTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
     //取得key的Cd時間
     public System.DateTime GetRewardVideoCDEndTime(string key)
     {
         var cdKey = REWARD_VIDEO_COOLDOWN_KEY_PREFIX + key;
-        var Min = System.DateTime.MinValue;
         // Parsed with the invariant culture it was written in. A missing key reads back as
         // MinValue, so it counts as no cooldown.
-        return System.DateTime.Parse(PlayerPrefs.GetString(cdKey, Min.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
+        return System.DateTime.Parse(PlayerPrefs.GetString(cdKey, System.DateTime.MinValue.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
     }
     //是否在cd中
     public bool IsRewardVideoCD(string key)

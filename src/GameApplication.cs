@@ -41,9 +41,9 @@ public class GameApplication : MTApplicationImp {
             GoodsManager.SignGoods(GoodsType.SceneStyle, SignActionType.LastSceneStyle, 1);
             PlayerPrefsManager.SetInt("S-SceneStyleChange", 0);
         }
-        int _id = GoodsManager.GetSignGoods(GoodsType.SceneStyle, SignActionType.NowSceneStyle, 0);
+        int styleId = GoodsManager.GetSignGoods(GoodsType.SceneStyle, SignActionType.NowSceneStyle, 0);
         // The stored id indexes lis_SceneStyle directly. An id outside the list throws.
-        StartupScene = GameSetting.Instance.lis_SceneStyle[_id].SceneStyleName;
+        StartupScene = GameSetting.Instance.lis_SceneStyle[styleId].SceneStyleName;
 
         // An empty scene name skips loading.
         if(StartupScene != "") {

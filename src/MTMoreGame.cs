@@ -180,8 +180,7 @@ public class MTMoreGame : MonoBehaviour
 
     IEnumerator LoadGif (MoreGameInfo mgi) {
         var uwr=UnityWebRequestTexture.GetTexture(new Uri(mgi.gif));
-        DownloadHandlerBuffer dHandle=new DownloadHandlerBuffer();
-        uwr.downloadHandler = dHandle;
+        uwr.downloadHandler = new DownloadHandlerBuffer();
 
         yield return uwr.SendWebRequest();
 
@@ -223,8 +222,7 @@ public class MTMoreGame : MonoBehaviour
 
         var uwr=new UnityWebRequest(new Uri(url));
 
-        DownloadHandlerBuffer dHandle=new DownloadHandlerBuffer();
-        uwr.downloadHandler = dHandle;
+        uwr.downloadHandler = new DownloadHandlerBuffer();
 
         yield return uwr.SendWebRequest();
 
