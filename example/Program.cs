@@ -41,15 +41,15 @@ public static class Program
     /// <summary>Runs one command; false on quit.</summary>
     public static bool Run(string line)
     {
-        string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string arg = a.Length > 1 ? string.Join(" ", a.Skip(1)) : "";
-        switch (a[0])
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string arg = words.Length > 1 ? string.Join(" ", words.Skip(1)) : "";
+        switch (words[0])
         {
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "tap": With(arg, EngineHost.Click); break;
             case "down": With(arg, go => EngineHost.PointerDown(go, new Vector2(Screen.width / 2f, Screen.height / 2f))); break;
             case "drag":
-                EngineHost.Drag(new Vector2(float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture)));
+                EngineHost.Drag(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
                 break;
             case "up": EngineHost.PointerUp(); break;
             case "key": EngineHost.PressKey(arg); break;
@@ -57,7 +57,7 @@ public static class Program
             case "resume": EngineHost.Focus(true); EngineHost.Pause(false); break;
             case "screen": PrintScreen(); break;
             case "quit": return false;
-            default: Console.WriteLine("unknown command: " + a[0]); break;
+            default: Console.WriteLine("unknown command: " + words[0]); break;
         }
         EngineHost.Step(Frame);
         return true;
