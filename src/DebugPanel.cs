@@ -25,7 +25,7 @@ public class DebugPanel : EffectWidget
     protected override void SuperOnAwake()
     {
         // The toggle whose index equals the stored scene style starts on.
-        int nowStyle = GoodsManager.GetSignGoods(GoodsType.SceneStyle, SignActionType.NowSceneStyle);
+        int signGoods = GoodsManager.GetSignGoods(GoodsType.SceneStyle, SignActionType.NowSceneStyle);
         for (int i = 0; i < GameSetting.Instance.lis_SceneStyle.Count; i++)
         {
             // Each toggle is named by its index so OK can parse it back into a scene style index.
@@ -33,7 +33,7 @@ public class DebugPanel : EffectWidget
             item.gameObject.SetActive(true);
             item.name = i.ToString();
             MTUtils.FindComponent<Text>(item.gameObject, "Label").text = GameSetting.Instance.lis_SceneStyle[i].SceneStyleName;
-            if (nowStyle == i)
+            if (signGoods == i)
             {
                 item.isOn = true;
                 Select_Scene = item;
@@ -51,14 +51,14 @@ public class DebugPanel : EffectWidget
         }
         // Weapon toggles are named by weapon key, and the one matching the weapon in use starts
         // on.
-        var useWeaponKey = GoodsManager.GetUseGoods(GoodsType.Weapon,"98k");
+        var useGoods = GoodsManager.GetUseGoods(GoodsType.Weapon,"98k");
         for (int i = 0; i < GameArchives.WeaponTemp.Count; i++)
         {
             var item = Instantiate(item_Weapon, item_Weapon.transform.parent);
             item.gameObject.SetActive(true);
             item.name = GameArchives.WeaponTemp[i].key;
             MTUtils.FindComponent<Text>(item.gameObject, "Label").text = GameArchives.WeaponTemp[i].key;
-            if (GameArchives.WeaponTemp[i].key.Equals(useWeaponKey))
+            if (GameArchives.WeaponTemp[i].key.Equals(useGoods))
             {
                 item.isOn = true;
                 Select_Weapon = item;
